@@ -1,0 +1,48 @@
+using MStateMachine;
+using UnityEngine;
+
+public partial class TurningRightState : State<OnGroundState>
+{
+
+}
+
+public partial class TurningRightState : State<OnGroundState>
+{
+    private InputController inputCtrl;
+    private CharacterAnimController charAnimCtrl;
+    private MCharacterController charCtrl;
+    public override void Execute(OnGroundState onGroundState)
+    {
+        // Releasing the stick (None) returns to forward movement rather than idle.
+        charCtrl.TurningRight();
+        charAnimCtrl.TurningRight();
+        switch (inputCtrl.CurrOnGroundInputting)
+        {
+            case InputController.OnGroundInputting.Moveforward:
+                onGroundState.StateMachine.ChangeState(onGroundState.moveforwardState);
+                break;
+            case InputController.OnGroundInputting.SlowDown:
+                onGroundState.StateMachine.ChangeState(onGroundState.slowDownState);
+                break;
+            case InputController.OnGroundInputting.Left:
+                onGroundState.StateMachine.ChangeState(onGroundState.turningLeftState);
+                break;
+			case InputController.OnGroundInputting.None:
+                    onGroundState.StateMachine.ChangeState(onGroundState.moveforwardState);
+				break;
+        }
+    }
+
+    public override void Enter(OnGroundState onGroundState)
+    {
+        inputCtrl = onGroundState.charContainer.inputCtrl;
+        charAnimCtrl = onGroundState.charContainer.charAnimCtrl;
+        charCtrl = onGroundState.charContainer.charCtrl;
+        onGroundState.charContainer.CurrChildState = CharacterContainer.ChildState.TurnRight; 
+    }
+
+    public override void Exit(OnGroundState onGroundState)
+    {
+
+    }
+}
