@@ -59,7 +59,7 @@ public class ClearingSystem : MonoBehaviour
 
             switch (currLevelInfo.level_mode)
             {
-                case ConfigManager.LevelConfig.LevelMode.Timing:
+                case ConfigManager.LevelConfig.LevelMode.Time:
                     ClearTiming();
                     break;
                 case ConfigManager.LevelConfig.LevelMode.Rank:

@@ -16,6 +16,7 @@ public class FakeLoading : MonoBehaviour
     // Use this for initialization  
     void Start()
     {
+        PerformManager.Init();
         toProgress = 0;
         currProgress = 0;
         loadingBar.value = 0;

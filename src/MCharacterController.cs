@@ -164,15 +164,15 @@ public class MCharacterController : MonoBehaviour
 
 	void InitPlayerConfig ()
 	{
-		maxForwardSpeed = charContainer.character.AjustedAttr.maxForwardSpeed + charContainer.board.attrs.maxForwardSpeed;
+		maxForwardSpeed = (float)(charContainer.character.AjustedAttr.maxForwardSpeed + charContainer.board.attrs.maxForwardSpeed);
 		maxAngularSpeed = 70f;
 		minAngularSpeed = 0;
 		if (charContainer.isAi) {
 			maxForwardSpeed = charContainer.aiSpeed;
 		}
 		maxTurningSpeed = maxForwardSpeed * 2f / 3f;
-		inAirGravAcc = charContainer.character.AjustedAttr.inAirGravAcc + charContainer.board.attrs.inAirGravAcc;
-		rollAugularSpeed = charContainer.character.AjustedAttr.skillingSpeed + charContainer.board.attrs.skillingSpeed;
+		inAirGravAcc = (float)(charContainer.character.AjustedAttr.inAirGravAcc + charContainer.board.attrs.inAirGravAcc);
+		rollAugularSpeed = (float)(charContainer.character.AjustedAttr.skillingSpeed + charContainer.board.attrs.skillingSpeed);
 		inAirForce = (inAirGravAcc + standardGravAcc) * Vector3.up;
 	}
 

@@ -83,7 +83,7 @@ public class MainSceneContainer : MonoBehaviour{
 		
 		GameEventManager.LevelFinished 	+= LevelFinished;
 		
-		CommonContainer.CameraRotateAlongCharacter = true;
+		CommonContainer.Constants.CameraRotateAlongCharacter = true;
 	}
 	
 	void OnDisable(){

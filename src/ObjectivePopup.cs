@@ -73,7 +73,7 @@ public class ObjectivePopup : PopupBase
 
         bestScoreLabel.text = GameData.Instance.playerData.levelPerforms[levelInfo.level_id].Score.ToString();
 
-        if (levelInfo.level_mode == ConfigManager.LevelConfig.LevelInfo.LevelMode.CLOCK)
+        if (levelInfo.level_mode == ConfigManager.LevelConfig.LevelMode.Time)
         {
             items[2].SetContent("Use Time < " + levelInfo.time + "s", true);
             // The caption label is the parent of the value label, so both change together per

@@ -564,15 +564,15 @@ public class SelectCharacter : MonoBehaviour
 		if (isShowingChar)
 		{
 			Character currChar = chars[currCharIdx];
-			inAirGravAccSlider.value = CalcSliderValue(currChar.AjustedAttr.inAirGravAcc, inAirGravAccMinLimit, inAirGravAccMaxLimit);
-			moveforwardSpeedSlider.value = CalcSliderValue(currChar.AjustedAttr.maxForwardSpeed, moveforwardSpeedMinLimit, moveforwardSpeedMaxLimit);
-			skillSpeedSlider.value = CalcSliderValue(currChar.AjustedAttr.skillingSpeed, skillingSpeedMinLimit, skillingSpeedMaxLimit);
+			inAirGravAccSlider.value = CalcSliderValue((float)currChar.AjustedAttr.inAirGravAcc, inAirGravAccMinLimit, inAirGravAccMaxLimit);
+			moveforwardSpeedSlider.value = CalcSliderValue((float)currChar.AjustedAttr.maxForwardSpeed, moveforwardSpeedMinLimit, moveforwardSpeedMaxLimit);
+			skillSpeedSlider.value = CalcSliderValue((float)currChar.AjustedAttr.skillingSpeed, skillingSpeedMinLimit, skillingSpeedMaxLimit);
 			
 			// The limit sliders use the same 0..1 scale as the value sliders, which is what lets
 			// UpgradeAttr compare them directly.
-			inAirGravAccLimitSlider.value = CalcSliderValue(currChar.UpperLimitAttr.inAirGravAcc, inAirGravAccMinLimit, inAirGravAccMaxLimit);
-			moveforwardSpeedLimitSlider.value = CalcSliderValue(currChar.UpperLimitAttr.maxForwardSpeed, moveforwardSpeedMinLimit, moveforwardSpeedMaxLimit);
-			skillSpeedLimitSlider.value = CalcSliderValue(currChar.UpperLimitAttr.skillingSpeed, skillingSpeedMinLimit, skillingSpeedMaxLimit);
+			inAirGravAccLimitSlider.value = CalcSliderValue((float)currChar.UpperLimitAttr.inAirGravAcc, inAirGravAccMinLimit, inAirGravAccMaxLimit);
+			moveforwardSpeedLimitSlider.value = CalcSliderValue((float)currChar.UpperLimitAttr.maxForwardSpeed, moveforwardSpeedMinLimit, moveforwardSpeedMaxLimit);
+			skillSpeedLimitSlider.value = CalcSliderValue((float)currChar.UpperLimitAttr.skillingSpeed, skillingSpeedMinLimit, skillingSpeedMaxLimit);
 			
 		}
 		else
@@ -580,9 +580,9 @@ public class SelectCharacter : MonoBehaviour
 			Board currBoard = boards[currBoardIdx];
 			// Board attributes are read as offsets from zero over the width of the character
 			// range, not from the character minimum, so they fill the same slider scale.
-			inAirGravAccSlider.value = CalcSliderValue(currBoard.attrs.inAirGravAcc, 0.0f, inAirGravAccMaxLimit - inAirGravAccMinLimit);
-			moveforwardSpeedSlider.value = CalcSliderValue(currBoard.attrs.maxForwardSpeed, 0.0f, moveforwardSpeedMaxLimit - moveforwardSpeedMinLimit);
-			skillSpeedSlider.value = CalcSliderValue(currBoard.attrs.skillingSpeed, 0.0f, skillingSpeedMaxLimit - skillingSpeedMinLimit);
+			inAirGravAccSlider.value = CalcSliderValue((float)currBoard.attrs.inAirGravAcc, 0.0f, inAirGravAccMaxLimit - inAirGravAccMinLimit);
+			moveforwardSpeedSlider.value = CalcSliderValue((float)currBoard.attrs.maxForwardSpeed, 0.0f, moveforwardSpeedMaxLimit - moveforwardSpeedMinLimit);
+			skillSpeedSlider.value = CalcSliderValue((float)currBoard.attrs.skillingSpeed, 0.0f, skillingSpeedMaxLimit - skillingSpeedMinLimit);
 		}
 		
 		RefreshAttrLabels();

@@ -1,0 +1,150 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// The host's typed commands: wait, click, press, release, key, stick, show, quit.
+public static class Shell
+{
+    static bool registered;
+
+    /// <summary>Registers the scene and prefab builders and loads scene 0, as the player's start does.</summary>
+    public static void Boot()
+    {
+        if (!registered)
+        {
+            Scenes.Register();
+            Prefabs.Register();
+            registered = true;
+        }
+        Application.LoadLevel(0);
+        Engine.Step();
+    }
+
+    /// <summary>Runs one command; false when the program should end.</summary>
+    public static bool Execute(string line, TextWriter output)
+    {
+        string[] words = line.Trim().Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+            return true;
+        string arg = words.Length > 1 ? words[1].Trim() : "";
+        switch (words[0])
+        {
+            case "wait":
+                Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                break;
+            case "click":
+                Send(arg, "OnPress", true);
+                Send(arg, "OnPress", false);
+                Send(arg, "OnClick", null);
+                Engine.Step();
+                break;
+            case "press":
+                Send(arg, "OnPress", true);
+                Engine.Step();
+                break;
+            case "release":
+                Send(arg, "OnPress", false);
+                Engine.Step();
+                break;
+            case "key":
+                Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+                Engine.Step();
+                break;
+            case "stick":
+                string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                NGUIJoystick stick = UnityEngine.Object.FindObjectOfType(typeof(NGUIJoystick)) as NGUIJoystick;
+                if (stick == null)
+                    output.WriteLine("no joystick in this scene");
+                else
+                    stick.SetAxis(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+                Engine.Step();
+                break;
+            case "show":
+                Show(arg, output);
+                break;
+            case "quit":
+                return false;
+            default:
+                output.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return !Engine.QuitRequested;
+    }
+
+    /// <summary>The live object at a hierarchy path such as "UI Root/TopPanel/BtnPlay", or null.</summary>
+    public static GameObject Find(string path)
+    {
+        string[] parts = path.Split(new[] { '/' }, 2);
+        foreach (GameObject root in Engine.Roots())
+        {
+            if (root.name != parts[0])
+                continue;
+            if (parts.Length == 1)
+                return root;
+            Transform t = root.transform.Find(parts[1]);
+            if (t != null)
+                return t.gameObject;
+        }
+        return null;
+    }
+
+    static void Send(string path, string message, object value)
+    {
+        GameObject go = Find(path);
+        if (go == null || !go.activeInHierarchy)
+        {
+            Console.WriteLine("no active object at " + path);
+            return;
+        }
+        if (value == null)
+            go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+        else
+            go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+    }
+
+    static void Show(string path, TextWriter output)
+    {
+        if (path.Length > 0)
+        {
+            GameObject go = Find(path);
+            if (go == null)
+                output.WriteLine("no object at " + path);
+            else
+                Show(go.transform, path, output);
+            return;
+        }
+        output.WriteLine("scene " + Application.loadedLevelName);
+        foreach (GameObject root in Engine.Roots())
+            Show(root.transform, root.name, output);
+    }
+
+    static void Show(Transform t, string path, TextWriter output)
+    {
+        if (!t.gameObject.activeInHierarchy)
+            return;
+        output.WriteLine(path + Reading(t.gameObject));
+        foreach (Transform child in t)
+            Show(child, path + "/" + child.name, output);
+    }
+
+    /// <summary>What a player reads on an object: label text, sprite name, slider value, enabled buttons.</summary>
+    static string Reading(GameObject go)
+    {
+        string s = "";
+        UILabel label = go.GetComponent<UILabel>();
+        if (label != null && label.enabled)
+            s += " text=\"" + label.text + "\"";
+        UISprite sprite = go.GetComponent<UISprite>();
+        if (sprite != null && sprite.enabled)
+            s += " sprite=" + sprite.spriteName;
+        UISlider slider = go.GetComponent<UISlider>();
+        if (slider != null)
+            s += " value=" + slider.value.ToString("0.00", CultureInfo.InvariantCulture);
+        UIButton button = go.GetComponent<UIButton>();
+        if (button != null)
+            s += button.isEnabled && button.enabled ? " [button]" : " [button disabled]";
+        return s;
+    }
+}
