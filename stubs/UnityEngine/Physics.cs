@@ -231,10 +231,20 @@ namespace UnityEngine
             foreach (var k in before) if (!nowSet.Contains(k) && Live(k.trigger) && Live(k.other)) Send("OnTriggerExit", k.trigger, k.other);
         }
 
+        // Each side hears of the other at its collider's object and, as in Unity, at its rigidbody's object too.
         static void Send(string message, Collider trigger, Collider other)
         {
-            if (trigger != null && other != null) trigger.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
-            if (trigger != null && other != null) other.gameObject.SendMessage(message, trigger, SendMessageOptions.DontRequireReceiver);
+            Deliver(message, trigger, other);
+            Deliver(message, other, trigger);
+        }
+
+        static void Deliver(string message, Collider to, Collider arg)
+        {
+            if (to == null || arg == null) return;
+            GameObject g = to.gameObject;
+            Rigidbody rb = to.attachedRigidbody;
+            g.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            if (rb != null && rb.gameObject != g && arg != null) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
         // Pushes the body's own solid colliders out of every other solid box, dropping the velocity into it.
