@@ -5,5 +5,8 @@ public static partial class Prefabs
 {
     public static void Register()
     {
+        RegisterMenu();
+        RegisterSelecting();
+        RegisterRace();
     }
 }

@@ -9,9 +9,8 @@ public static partial class Scenes
         Engine.RegisterScene("PreLoadingScene_Fake", () => { Transform root = Build.Obj("UI Root").transform; root.gameObject.AddComponent<FakeLoading>().loadingBar = Build.Add<UISlider>("LoadingBar", root); });
         Engine.RegisterScene("PreLoadingScene", () => { Transform root = Build.Obj("UI Root").transform; root.gameObject.AddComponent<PreLoading>().loadingBar = Build.Add<UISlider>("LoadingBar", root); });
         Engine.RegisterScene("MainMenuScene", MainMenu);
-    }
-
-    static void MainMenu()
-    {
+        Engine.RegisterScene("SelectingScene", Selecting);
+        foreach (string name in new[] { "GameScene_USA", "GameScene_Japan", "GameScene_Switzerland", "GameScene_Britain", "GameScene_Russia", "BonusLevel" })
+            Engine.RegisterScene(name, Race);
     }
 }

@@ -191,8 +191,10 @@ namespace UnityEngine
             for (int i = 0; i < live.Count; i++) if (owner[i] == rb) shapes[i] = null;
         }
 
+        public static double[] T = new double[4];
         internal static void Step(float dt)
         {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
             cacheFrame = -1;
             live = new List<Collider>();
             foreach (var c in All()) if (Live(c)) live.Add(c);
@@ -200,6 +202,7 @@ namespace UnityEngine
             shapes = new Shape[live.Count];
             for (int i = 0; i < live.Count; i++) owner[i] = live[i].attachedRigidbody;
 
+            T[0] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             foreach (var root in Engine.Roots())
                 foreach (var rb in root.GetComponentsInChildren<Rigidbody>(false))
                 {
@@ -208,6 +211,7 @@ namespace UnityEngine
                     Resolve(rb);
                 }
 
+            T[1] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             var now = new List<(Collider, Collider)>();
             var nowSet = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
@@ -223,6 +227,7 @@ namespace UnityEngine
                     if (nowSet.Add(key)) now.Add(key);
                 }
             }
+            T[2] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             var was = new HashSet<(Collider, Collider)>(inside);
             var before = inside;
             inside = now;

@@ -47,6 +47,17 @@ public static class Play
         Assert.Equal("MainMenuScene", Application.loadedLevelName);
     }
 
+    /// <summary>From the start to the main menu with a save whose tutorial is over, as a returning player has.</summary>
+    public static string ReturningPlayer()
+    {
+        string folder = Start();
+        Settings.isTutorialOver = true;
+        Settings.isInGameTutorialOver = true;
+        GameData.Instance.Save();
+        ToMainMenu(folder);
+        return folder;
+    }
+
     public static T Get<T>(string path) where T : Component
     {
         GameObject go = Shell.Find(path);

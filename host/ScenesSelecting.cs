@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// The selecting scene: characters, boards, levels.
+public static partial class Scenes
+{
+    static void Selecting()
+    {
+    }
+}
