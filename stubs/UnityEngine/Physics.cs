@@ -54,7 +54,6 @@ namespace UnityEngine
 
         internal abstract Shape World();
 
-        internal static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         internal static Vector3 Axis(int i) { return new Vector3(i == 0 ? 1 : 0, i == 1 ? 1 : 0, i == 2 ? 1 : 0); }
         internal static float Comp(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
     }
@@ -68,8 +67,8 @@ namespace UnityEngine
         {
             Transform t = transform;
             Quaternion q = t.rotation;
-            Vector3 s = t.lossyScale, e = Mul(size, s);
-            var sh = new Shape { c = t.position + q * Mul(center, s) };
+            Vector3 s = t.lossyScale, e = Vector3.Scale(size, s);
+            var sh = new Shape { c = t.position + q * Vector3.Scale(center, s) };
             for (int i = 0; i < 3; i++)
             {
                 sh.ax[i] = q * Axis(i);
@@ -94,7 +93,7 @@ namespace UnityEngine
             float sa = Math.Abs(Comp(s, direction));
             float sr = Math.Max(Math.Abs(Comp(s, (direction + 1) % 3)), Math.Abs(Comp(s, (direction + 2) % 3)));
             float r = radius * sr, half = Math.Max(height * sa * 0.5f - r, 0f);
-            Vector3 c = t.position + q * Mul(center, s), w = q * Axis(direction);
+            Vector3 c = t.position + q * Vector3.Scale(center, s), w = q * Axis(direction);
             return new Shape { capsule = true, c = c, a = c - w * half, b = c + w * half, r = r, bound = half + r };
         }
     }
@@ -134,24 +133,39 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
-        static List<Collider> cache = new List<Collider>();
-        static int cacheFrame = -1, cacheRoots = -1;
+        // A collider with the rigidbody it belongs to, and its world shape (kept for the frame unless it moves with a body).
+        sealed class Entry
+        {
+            public Collider c;
+            public Rigidbody rb;
+            public Shape shape;
+            public Shape Shape { get { return shape ?? (shape = c.World()); } }
+            public bool Live { get { return c != null && c.enabled && c.gameObject.activeInHierarchy; } }
+        }
+
+        static List<Entry> all = new List<Entry>();
+        static int allFrame = -1;
         static List<(Collider trigger, Collider other)> inside = new List<(Collider, Collider)>();
 
-        static Physics() { Engine.Resetting += () => { inside.Clear(); cacheFrame = -1; gravity = new Vector3(0f, -9.81f, 0f); }; }
+        static Physics() { Engine.Resetting += () => { inside.Clear(); allFrame = -1; gravity = new Vector3(0f, -9.81f, 0f); }; }
 
-        // Every collider under the live scene roots, gathered at most once a frame (or when roots change).
-        static List<Collider> All()
+        // Every collider under the live scene roots, gathered at most once a frame.
+        static List<Entry> All()
         {
-            var roots = Engine.Roots();
-            if (cacheFrame != Time.frameCount || cacheRoots != roots.Count)
+            if (allFrame != Time.frameCount)
             {
-                cache.Clear();
-                foreach (var g in roots) cache.AddRange(g.GetComponentsInChildren<Collider>(true));
-                cacheFrame = Time.frameCount;
-                cacheRoots = roots.Count;
+                all.Clear();
+                var owners = new Dictionary<Collider, Rigidbody>();
+                foreach (var g in Engine.Roots())
+                {
+                    foreach (var c in g.GetComponentsInChildren<Collider>(true)) all.Add(new Entry { c = c });
+                    foreach (var rb in g.GetComponentsInChildren<Rigidbody>(true))
+                        foreach (var c in rb.GetComponentsInChildren<Collider>(true)) owners[c] = rb;
+                }
+                foreach (var e in all) owners.TryGetValue(e.c, out e.rb);
+                allFrame = Time.frameCount;
             }
-            return cache;
+            return all;
         }
 
         static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
@@ -162,10 +176,12 @@ namespace UnityEngine
             Vector3 dir = direction.normalized;
             float best = maxDistance;
             bool found = false;
-            foreach (var c in All())
+            foreach (var e in All())
             {
-                if (!Live(c) || c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                Shape s = c.World();
+                Collider c = e.c;
+                if (c == null || c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0 || !e.Live) continue;
+                if (e.rb != null) e.shape = null; // bodies may have been moved since
+                Shape s = e.Shape;
                 Vector3 m = s.c - origin;
                 float along = Vector3.Dot(m, dir);
                 if (along + s.bound < 0f || m.sqrMagnitude - along * along > s.bound * s.bound) continue;
@@ -179,59 +195,32 @@ namespace UnityEngine
             return found;
         }
 
-        // The step's working set: live colliders, the rigidbody each belongs to, and their world shapes.
-        static List<Collider> live;
-        static Rigidbody[] owner;
-        static Shape[] shapes;
-
-        static Shape S(int i) { return shapes[i] ?? (shapes[i] = live[i].World()); }
-
-        static void Moved(Rigidbody rb)
-        {
-            for (int i = 0; i < live.Count; i++) if (owner[i] == rb) shapes[i] = null;
-        }
-
-        public static double[] T = new double[4];
         internal static void Step(float dt)
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            cacheFrame = -1;
-            live = new List<Collider>();
-            foreach (var c in All()) if (Live(c)) live.Add(c);
-            owner = new Rigidbody[live.Count];
-            shapes = new Shape[live.Count];
-            for (int i = 0; i < live.Count; i++) owner[i] = live[i].attachedRigidbody;
+            allFrame = -1;
+            var live = All().FindAll(e => e.Live);
+            var bodies = live.FindAll(e => e.rb != null);
+            var boxes = live.FindAll(e => !e.c.isTrigger && e.c is BoxCollider);
 
-            T[0] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             foreach (var root in Engine.Roots())
                 foreach (var rb in root.GetComponentsInChildren<Rigidbody>(false))
-                {
-                    if (!rb.Integrate(dt)) continue;
-                    Moved(rb);
-                    Resolve(rb);
-                }
+                    if (rb.Integrate(dt)) Resolve(rb, bodies, boxes);
 
-            T[1] += sw.Elapsed.TotalMilliseconds; sw.Restart();
+            // Trigger pairs need a rigidbody on one side; a pair of two bodies is looked at once.
             var now = new List<(Collider, Collider)>();
             var nowSet = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < live.Count; i++)
-            {
-                if (owner[i] == null) continue;
-                for (int j = 0; j < live.Count; j++)
+            for (int i = 0; i < bodies.Count; i++)
+                foreach (var o in live)
                 {
-                    Collider A = live[i], B = live[j];
-                    if (i == j || (!A.isTrigger && !B.isTrigger)) continue;
-                    if (owner[j] != null && (owner[j] == owner[i] || j < i)) continue;
-                    if (!Overlap(S(i), S(j))) continue;
+                    Collider A = bodies[i].c, B = o.c;
+                    if ((!A.isTrigger && !B.isTrigger) || o.rb == bodies[i].rb || (o.rb != null && bodies.IndexOf(o) <= i)) continue;
+                    if (!Overlap(bodies[i].Shape, o.Shape)) continue;
                     var key = A.isTrigger ? (A, B) : (B, A);
                     if (nowSet.Add(key)) now.Add(key);
                 }
-            }
-            T[2] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             var was = new HashSet<(Collider, Collider)>(inside);
             var before = inside;
             inside = now;
-            live = null;
             foreach (var k in now) if (!was.Contains(k)) Send("OnTriggerEnter", k.Item1, k.Item2);
             foreach (var k in before) if (!nowSet.Contains(k) && Live(k.trigger) && Live(k.other)) Send("OnTriggerExit", k.trigger, k.other);
         }
@@ -253,23 +242,25 @@ namespace UnityEngine
         }
 
         // Pushes the body's own solid colliders out of every other solid box, dropping the velocity into it.
-        static void Resolve(Rigidbody rb)
+        static void Resolve(Rigidbody rb, List<Entry> bodies, List<Entry> boxes)
         {
-            for (int i = 0; i < live.Count; i++)
+            var mine = bodies.FindAll(e => e.rb == rb);
+            foreach (var e in mine) e.shape = null;
+            foreach (var me in mine)
             {
-                if (owner[i] != rb || live[i].isTrigger) continue;
-                for (int j = 0; j < live.Count; j++)
+                if (me.c.isTrigger) continue;
+                foreach (var o in boxes)
                 {
-                    if (owner[j] == rb || live[j].isTrigger || !(live[j] is BoxCollider)) continue;
-                    Shape me = S(i), box = S(j);
-                    if ((me.c - box.c).magnitude > me.bound + box.bound) continue;
+                    if (o.rb == rb) continue;
+                    Shape s = me.Shape, box = o.Shape;
+                    if ((s.c - box.c).magnitude > s.bound + box.bound) continue;
                     Vector3 n;
                     float depth;
-                    if (!(me.capsule ? CapsuleBox(me, box, out n, out depth) : BoxBox(me, box, out n, out depth))) continue;
+                    if (!(s.capsule ? CapsuleBox(s, box, out n, out depth) : BoxBox(s, box, out n, out depth))) continue;
                     rb.transform.position = rb.transform.position + n * depth;
                     float vn = Vector3.Dot(rb.velocity, n);
                     if (vn < 0f) rb.velocity = rb.velocity - n * vn;
-                    Moved(rb);
+                    foreach (var e in mine) e.shape = null;
                 }
             }
         }
