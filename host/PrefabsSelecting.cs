@@ -4,5 +4,41 @@ public static partial class Prefabs
 {
     static void RegisterSelecting()
     {
+        // One SP pack of the SP shop: a button with its amount, price and picture.
+        Engine.RegisterPrefab("UI/SpItem", () =>
+        {
+            GameObject go = Build.Obj("SpItem");
+            go.AddComponent<UIButton>();
+            Build.Fill(go.AddComponent<SpItem>());
+            return go;
+        });
+        // A rider card of the multiplayer list (MultiPlayerManager.AddAi).
+        Engine.RegisterPrefab("UI/CharItem", () =>
+        {
+            GameObject go = Build.Obj("CharItem");
+            go.AddComponent<UIButton>();
+            CharItemCtrl item = go.AddComponent<CharItemCtrl>();
+            item.bgSprite = Build.Add<UISprite>("bgSprite", go.transform);
+            item.fgSprite = Build.Add<UISprite>("fgSprite", go.transform);
+            item.nameLabel = Build.Label("nameLabel", go.transform);
+            return go;
+        });
+        // The level card the selecting scene's SelectRacetrack.levelItemPrefab points at (not loaded
+        // by the game by path): a tap centres it, Go plays it, three stars, a lock, the level number.
+        Engine.RegisterPrefab("UI/LevelItem", () =>
+        {
+            GameObject go = Build.Obj("LevelItem");
+            go.AddComponent<CenterLevelItemOnClick>();
+            LevelItem item = go.AddComponent<LevelItem>();
+            GameObject[] stars = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+                stars[i] = Build.Obj("Star" + i, go.transform);
+            System.Action<string, object> set = (f, v) => typeof(LevelItem).GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(item, v);
+            set("stars", stars);
+            set("goButton", Build.Button("BtnGo", go.transform));
+            set("levelLock", Build.Obj("Lock", go.transform));
+            Build.Fill(item);
+            return go;
+        });
     }
 }

@@ -75,6 +75,8 @@ public class CoinManager : MonoBehaviour {
 
     public void AddSp(int num, bool save)
 	{
+		GameData.Instance.playerData.sp += num;
+		GameData.Instance.playerData.Save(PlayerData.prefsKey);
 	}
 	
 	private void UpdateLabel()

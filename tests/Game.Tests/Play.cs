@@ -16,7 +16,13 @@ public static class Play
         saveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
         Engine.SaveFolder = saveFolder;
         Engine.Reset();
+        // Statics a new process starts without (Engine.Reset sends no OnDisable, so old listeners would stay).
         typeof(GameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(EventManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        SceneManager.ShowShopImmedietlyInSelecting = false;
+        SceneManager.CurrScene = SceneManager.SceneEnum.NONE;
+        SceneManager.CurrSceneName = "MainMenuScene";
+        CommonContainer.Constants.dailyBonusShownOnEnterGame = false;
         Shell.Boot();
         return saveFolder;
     }
@@ -63,6 +69,12 @@ public static class Play
         GameObject go = Shell.Find(path);
         Assert.True(go != null, "no object at " + path);
         return go.GetComponent<T>();
+    }
+
+    public static bool Active(string path)
+    {
+        GameObject go = Shell.Find(path);
+        return go != null && go.activeInHierarchy;
     }
 
     public static PlayerData Player { get { return GameData.Instance.playerData; } }

@@ -1,0 +1,200 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The selecting scene (issue 5): from the main menu into the warehouse, the level cards and the race.
+public class SelectingTests
+{
+    const string Top = "UI Root/TopPanel/", Pop = "UI Root/PopupPanel/", Char = "UI Root/PopupPanel/WarehousePopup/CharPanel/";
+    const string Grid = "UI Root/RacePanel/ScrollView/LevelGrid/";
+
+    /// <summary>A returning player with the given save changes taps the main menu's Play (or Shop) button.</summary>
+    static string Enter(Action<PlayerData> save = null, bool shop = false)
+    {
+        string folder = Play.ReturningPlayer();
+        if (save != null)
+        {
+            save(Play.Player);
+            GameData.Instance.Save();
+            Play.ToMainMenu(folder);
+        }
+        Play.Do("click UI Root/MainPanel/" + (shop ? "shopButton" : "singlePlayerButton"), "wait 1");
+        Assert.Equal("SelectingScene", Application.loadedLevelName);
+        return folder;
+    }
+
+
+    static string Text(string path) { return Play.Get<UILabel>(path).text; }
+
+    /// <summary>The save as it would be read back on the next start.</summary>
+    static PlayerData Reload(string folder) { Play.Start(folder); return Play.Player; }
+
+    [Fact]
+    public void WarehouseBubbleShowsOnlyWhenSomethingIsAffordable()
+    {
+        Enter();
+        Assert.True(Play.Active(Top + "BtnWarehouse/Bubble"));   // 2000 coins buy the board Forest (1500)
+        Enter(p => p.coin = 1000);
+        Assert.False(Play.Active(Top + "BtnWarehouse/Bubble"));
+        Assert.Equal("1000", Text(Top + "BtnCoin/lblCoin"));
+    }
+
+    [Fact]
+    public void ShopButtonOpensTheWarehouseAtOnceAndItsCloseReturnsToTheMenu()
+    {
+        Enter(shop: true);
+        Play.Do("wait 1");
+        Assert.True(Play.Active(Pop + "WarehousePopup/CharPanel"));
+        Assert.Equal("Forest", Text(Char + "lblBoardName"));   // the affordable item the bubble points at
+        Play.Do("click " + Top + "BtnBack", "wait 1");
+        Assert.Equal("MainMenuScene", Application.loadedLevelName);
+        Assert.False(SceneManager.ShowShopImmedietlyInSelecting);
+    }
+
+    [Fact]
+    public void WarehouseOpensAndClosesWhileTheRacePanelMovesAwayAndBack()
+    {
+        Enter();
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1");
+        Assert.True(Play.Active(Pop + "WarehousePopup/CharPanel"));
+        Assert.False(Play.Active(Top + "BtnWarehouse/Bubble"));
+        Assert.Equal(new Vector3(-4000, -4000, 0), Shell.Find("UI Root/RacePanel").transform.localPosition);
+        Assert.True(Play.Active("Main Camera"));
+        Play.Do("click " + Top + "BtnBack", "wait 1");
+        Assert.False(Play.Active(Pop + "WarehousePopup"));
+        Assert.Equal(Vector3.zero, Shell.Find("UI Root/RacePanel").transform.localPosition);
+        Assert.False(Play.Active("Main Camera"));
+        Assert.Equal("SelectingScene", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void ChoosingShowsEachItemAndSavesOnlyAnOwnedChoiceOnBack()
+    {
+        Enter(p => { p.coin = 0; p.characters[2].OwnedByPlayer = true; });
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1");
+        Assert.Equal("Jack", Text(Char + "lblCharName"));
+        Assert.Equal("Just ride.", Text(Char + "lblMotto"));
+        Assert.True(Play.Active("Player/Jack") && Play.Active(Char + "BtnUpgrade") && !Play.Active(Char + "BtnBuy") && !Play.Active(Char + "BtnCharLeft"));
+        Assert.Equal(0.2f, Play.Get<UISlider>(Char + "Attrs/Speed").value, 3);   // speed 20 on 10..60
+        Assert.Equal(0.4f, Play.Get<UISlider>(Char + "Attrs/SpeedLimit").value, 3);
+        Play.Do("click " + Char + "BtnCharRight");
+        Assert.Equal("Lily", Text(Char + "lblCharName"));
+        Assert.True(Play.Active("Player/Lily") && !Play.Active("Player/Jack") && Play.Active(Char + "Lock") && Play.Active(Char + "BtnBuy"));
+        Assert.Equal("3000", Text(Char + "BtnBuy/lblPrice"));
+        Play.Do("click " + Char + "BtnCharRight");
+        Assert.Equal("Max", Text(Char + "lblCharName"));
+        Assert.False(Play.Active(Char + "BtnBuy"));
+        Play.Do("click " + Char + "TabBoard", "click " + Char + "BtnBoardRight");
+        Assert.Equal("Forest", Text(Char + "lblBoardName"));
+        Assert.True(Play.Active("Player/Forest") && Play.Active(Char + "BtnBuy") && !Play.Active(Char + "Attrs/SpeedLimit"));
+        Play.Do("click " + Top + "BtnBack", "wait 1", "click " + Top + "BtnBack", "wait 1");
+        Assert.Equal("MainMenuScene", Application.loadedLevelName);
+        Assert.Equal(2, Play.Player.selectedCharIdx);   // Max is owned
+        Assert.Equal(0, Play.Player.selectedBoardIdx);  // Forest is not: the old board stays
+    }
+
+    [Fact]
+    public void BuyingTakesThePriceAndOwnsTheItemOrOpensTheCoinShop()
+    {
+        string folder = Enter();
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1");   // opens on Forest, the affordable board
+        Play.Do("click " + Char + "BtnBuy", "wait 1");
+        Assert.Equal("500", Text(Top + "BtnCoin/lblCoin"));
+        Assert.False(Play.Active(Char + "BtnBuy") || Play.Active(Char + "Lock"));
+        Play.Do("click " + Char + "TabChar", "click " + Char + "BtnCharRight", "click " + Char + "BtnBuy", "wait 1");
+        Assert.True(Play.Active(Pop + "ShopPopup/CoinItemGrid/CoinItem0"));   // Lily costs 3000
+        Assert.False(Play.Player.characters[1].OwnedByPlayer);
+        PlayerData saved = Reload(folder);
+        Assert.Equal(500, saved.coin);
+        Assert.True(saved.boards[1].OwnedByPlayer);
+    }
+
+    [Fact]
+    public void UpgradeStepsCost500AndAreCommittedOnFinish()
+    {
+        string folder = Enter(p => p.coin = 1200);
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1", "click " + Char + "BtnUpgrade");
+        Assert.Equal("Finish", Text(Char + "BtnUpgrade/Label"));
+        Assert.True(Play.Active(Char + "Attrs/BtnSpeedUp") && !Play.Active(Char + "BtnCharRight") && !Play.Active(Char + "lblCharName"));
+        Play.Do("click " + Char + "Attrs/BtnSpeedUp", "click " + Char + "Attrs/BtnSpeedUp", "click " + Char + "Attrs/BtnSpeedUp", "wait 1");
+        Assert.Equal("22", Text(Char + "Attrs/lblSpeed"));    // the third step is short of coins
+        Assert.True(Play.Active(Pop + "ShopPopup"));
+        Play.Do("click " + Top + "BtnBack", "wait 1", "click " + Char + "BtnUpgrade");
+        Assert.Equal("Upgrade", Text(Char + "BtnUpgrade/Label"));
+        PlayerData saved = Reload(folder);
+        Assert.Equal(200, saved.coin);
+        Assert.Equal(21.0, saved.characters[0].AjustedAttr.maxForwardSpeed, 3);
+    }
+
+    [Fact]
+    public void UpgradeStopsAtTheLimitAndIsCommittedOnTabSwitch()
+    {
+        string folder = Enter(p => p.characters[0].AjustedAttr.maxForwardSpeed = 29.5);   // limit 30: one step left
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1", "click " + Char + "TabChar", "click " + Char + "BtnUpgrade");
+        Play.Do("click " + Char + "Attrs/BtnSpeedUp", "click " + Char + "Attrs/BtnSpeedUp", "wait 1");
+        Assert.Equal("40", Text(Char + "Attrs/lblSpeed"));
+        Assert.Equal("1500", Text(Top + "BtnCoin/lblCoin"));
+        Play.Do("click " + Char + "TabBoard");
+        Assert.Equal(30.0, Reload(folder).characters[0].AjustedAttr.maxForwardSpeed, 3);
+    }
+
+    [Fact]
+    public void LevelCardsShowLocksAndStarsAndGoOnTheCentredCardStartsItsRace()
+    {
+        string folder = Enter(p => { p.highestLevelId = 3; p.levelPerforms[1].StarNum = 3; p.levelPerforms[2].StarNum = 1; p.selectedCharIdx = 0; });
+        Assert.Equal(10, Shell.Find(Grid.TrimEnd('/')).transform.childCount);
+        Assert.Equal("1", Text(Grid + "LevelItem1/levelIdLabel"));
+        Assert.True(Play.Active(Grid + "LevelItem1/Star2") && Play.Active(Grid + "LevelItem2/Star0") && !Play.Active(Grid + "LevelItem2/Star1"));
+        Assert.True(!Play.Active(Grid + "LevelItem3/Lock") && Play.Active(Grid + "LevelItem4/Lock"));
+        Assert.Equal("LevelItem3", Play.Get<CenterLevelItem>(Grid.TrimEnd('/')).centeredObject.name);   // the highest unlocked
+        Play.Do("click " + Grid + "LevelItem2/BtnGo", "click " + Grid + "LevelItem4", "click " + Grid + "LevelItem4/BtnGo", "wait 1");
+        Assert.False(Play.Active(Pop + "ObjectivePopup"));   // not centred, then locked
+        Play.Do("click " + Grid + "LevelItem2", "click " + Grid + "LevelItem2/BtnGo", "wait 1");
+        Assert.Equal(Vector3.zero, Shell.Find(Grid + "LevelItem2").transform.position - Shell.Find("UI Root/RacePanel/ScrollView").transform.position);
+        Assert.Equal("Level 2", Text(Pop + "ObjectivePopup/titleLabel"));
+        Assert.Equal("Best Rank:", Text(Pop + "ObjectivePopup/lblBestTimeOrRank"));
+        Play.Do("click " + Pop + "ObjectivePopup/BtnGo", "wait 1");
+        Assert.Equal("GameScene_Switzerland", Application.loadedLevelName);
+        Assert.Equal(2, CommonContainer.Scene.SelectedLevel.level_id);
+        Assert.Equal(2, Reload(folder).selectedLevelId);
+    }
+
+    [Fact]
+    public void SpShopSellsSpForCoinsOrOpensTheCoinShop()
+    {
+        string folder = Enter();
+        Play.Do("click " + Top + "BtnSp", "wait 1");
+        Assert.Equal("5", Text(Pop + "BuySpPopup/spItemGrid/SpItem1/spNumLabel"));
+        Play.Do("click " + Pop + "BuySpPopup/spItemGrid/SpItem1", "click " + Pop + "BuySpPopup/spItemGrid/SpItem0", "wait 1");
+        Assert.True(Play.Active(Pop + "ShopPopup"));   // 2000 - 2000 leaves nothing for the 500 pack
+        PlayerData saved = Reload(folder);
+        Assert.Equal(0, saved.coin);
+        Assert.Equal(6, saved.sp);
+    }
+
+    [Fact]
+    public void NotificationEventOpensTheMessageBox()
+    {
+        Enter();
+        EventManager.Instance.Raise(new UINotificaionArgs { NMessageType = NMessageType.AskForOk, Title = "Warning", Information = "Read me" });
+        Play.Do("wait 1");
+        Assert.Equal("Warning", Text(Pop + "MessageBoxPopup/lblTitle"));
+        Assert.Equal("Read me", Text(Pop + "MessageBoxPopup/lblInfo"));
+        Play.Do("click " + Pop + "MessageBoxPopup/BtnOk", "wait 1");
+        Assert.False(Play.Active(Pop + "MessageBoxPopup"));
+    }
+
+    [Fact]
+    public void EscapeClosesTheTopPopupThenSavesAndReturnsToTheMenu()
+    {
+        Enter(p => { p.coin = 0; p.boards[2].OwnedByPlayer = true; });
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1", "click " + Char + "TabBoard", "click " + Char + "BtnBoardRight", "click " + Char + "BtnBoardRight");
+        Assert.Equal("Flame", Text(Char + "lblBoardName"));
+        Play.Do("key Escape", "wait 1");
+        Assert.False(Play.Active(Pop + "WarehousePopup"));
+        Assert.Equal("SelectingScene", Application.loadedLevelName);
+        Play.Do("key Escape", "wait 1");
+        Assert.Equal("MainMenuScene", Application.loadedLevelName);
+        Assert.Equal(2, Play.Player.selectedBoardIdx);
+    }
+}
