@@ -1,9 +1,295 @@
+using System.Reflection;
 using UnityEngine;
 
 // The game scenes (GameScene_USA, _Japan, _Switzerland, _Britain, _Russia, BonusLevel): alike but for the name.
+// The track is a blank placeholder: a long straight slope of boxes on layer Racetrack (5 degrees down
+// along +Z) with a ramp tagged "Feitai" just before a drop of 100 m (air for long stunts), ground on
+// layer Mountain below, a glider pickup, the race points and the finish trigger across the bottom.
 public static partial class Scenes
 {
+    public const float RaceSlope = 5f, RaceLength = 3000f, RaceGliderAt = 100f, RaceRampAt = 150f, RaceDropAt = 165f, RaceDrop = 100f, RaceFinishAt = 2500f;
+
+    /// <summary>A point on the track: x across, d along the slope (downhill), h above its surface.</summary>
+    public static Vector3 OnTrack(float x, float d, float h)
+    {
+        return Quaternion.Euler(RaceSlope, 0, 0) * new Vector3(x, h - (d >= RaceDropAt ? RaceDrop : 0), d);
+    }
+
     static void Race()
     {
+        // The container first: its Awake must run before the riders' Awake.
+        MainSceneContainer msc = Build.Add<MainSceneContainer>("MainSceneContainer");
+        UIController ui = RaceUI();
+        msc.popupManager = RacePopups(ui.transform);
+        msc.racetrackManager = RaceTrack();
+        msc.cameraCtrl = RaceCamera();
+        msc.chars = Riders(ui);
+        msc.aiManager = Build.Add<AIManager>("AIManager");
+        msc.aiManager.ais = new[] { msc.chars[1], msc.chars[2], msc.chars[3] };
+        msc.aiManager.aiNavis = new AINavigation[3];
+        for (int i = 0; i < 3; i++)
+            msc.aiManager.aiNavis[i] = msc.chars[i + 1].GetComponent<AINavigation>();
+        msc.clearingSystem = Build.Add<ClearingSystem>("ClearingSystem");
+        CameraTarget(msc.cameraCtrl, msc.chars[0].GetComponent<CharacterContainer>());
+        msc.gameCoinManager = RaceCoins(ui.transform);
+        Build.Add<WeatherSystem>("WeatherSystem");
+    }
+
+    /// <summary>The HUD on the UI root (UIController, which the code finds by paths below it).</summary>
+    static UIController RaceUI()
+    {
+        Transform root = Build.Obj("UI Root").transform;
+        root.gameObject.layer = LayerMask.NameToLayer("UI");
+        root.gameObject.AddComponent<UIRoot>();
+        UIController ui = root.gameObject.AddComponent<UIController>();
+        Build.Add<Camera>("Camera", root).gameObject.AddComponent<UICamera>();
+        ui.countdownSprite = Build.Add<UISprite>("sptCountdown", root);
+        Build.Add<UITexture>("texFade", root);
+        Build.Add<UISprite>("wrongway", root).gameObject.SetActive(false);
+
+        // Top panel: clock, score, energy bar (pressed for super speed), glide energy, pause.
+        ui.topPanel = Build.Add<UIPanel>("TopPanel", root);
+        ui.topPanel.depth = 12;
+        Transform top = ui.topPanel.transform;
+        ui.timingLable = Build.Label("lblTime", top);
+        ui.levelScoreLabel = Build.Label("lblScore", top, "0");
+        UISprite energy = Build.Add<UISprite>("sptEnergy", top);
+        foreach (string part in new[] { "sptGlowOut", "sptGlowIn", "sptLightning" })
+            Build.Add<UISprite>(part, energy.transform);
+        ui.energySpriteManager = energy.gameObject.AddComponent<EnergySpriteManager>();
+        ui.glideEnergySprite = Build.Add<UISprite>("sptGlideEnergy", top);
+        ui.pauseButton = Build.Button("BtnPause", top);
+
+        // Stick and buttons; the glide button takes the jump button's place after a glider pickup.
+        Transform input = Build.Obj("InputUIContainer", root).transform;
+        Build.Add<NGUIJoystick>("NguiJoystick", input);
+        SkillInputManager skills = Build.Add<SkillInputManager>("SkillBtnContainer", input);
+        skills.leftSkillButton = SkillButton("BtnGrabLeft", skills.transform);
+        skills.rightSkillButton = SkillButton("BtnGrabRight", skills.transform);
+        skills.danceSkillButton = SkillButton("BtnDance", skills.transform);
+        skills.jumpButton = Build.Add<JumpBtn>("BtnJump", skills.transform);
+        skills.jumpButton.pressingSprite = Build.Add<UISprite>("sptPressed", skills.jumpButton.transform);
+        skills.glideButton = Build.Add<GlideBtn>("BtnGlide", skills.transform);
+        skills.glideButton.gameObject.AddComponent<UIButton>();
+        skills.glideButton.pressingSprite = Build.Add<UISprite>("sptPressed", skills.glideButton.transform);
+        ui.skillInputManager = skills;
+        ui.glideButton = skills.glideButton.gameObject;
+        ui.jumpButton = skills.jumpButton.gameObject;
+        ui.grabLeftButton = skills.leftSkillButton.GetComponent<UIButton>();
+        ui.grabRightButton = skills.rightSkillButton.GetComponent<UIButton>();
+
+        // Skill ratings (BigAir, Juggler, SkiMaster, glide, perfect/pity) with a score of four digit sprites.
+        SkillLevelManager levels = ui.skillLevelManager = Build.Add<SkillLevelManager>("SkillLevelManager", root);
+        UIAtlas atlas = Build.Add<UIAtlas>("Atlas", levels.transform);
+        levels.skillLevelSprite = Build.Add<UISprite>("sptSkillLevel", levels.transform);
+        levels.perfectOrPitySprite = Build.Add<UISprite>("sptPerfectOrPity", levels.transform);
+        levels.thousandSprite = Build.Add<UISprite>("sptThousand", levels.transform);
+        levels.hundredSprite = Build.Add<UISprite>("sptHundred", levels.transform);
+        levels.decadeSprite = Build.Add<UISprite>("sptDecade", levels.transform);
+        levels.unitSprite = Build.Add<UISprite>("sptUnit", levels.transform);
+        foreach (UISprite s in levels.GetComponentsInChildren<UISprite>(true))
+            s.atlas = atlas;
+        Build.Fill(levels);
+        Build.Fill(ui);
+        return ui;
+    }
+
+    /// <summary>A grab/dance button: its pressed sprite dims it while disabled.</summary>
+    static SkillBtn SkillButton(string name, Transform parent)
+    {
+        SkillBtn btn = Build.Button(name, parent).gameObject.AddComponent<SkillBtn>();
+        btn.pressingSprite = Build.Add<UISprite>("sptPressed", btn.transform);
+        btn.unpressingSprite = Build.Add<UISprite>("sptUnPressed", btn.transform);
+        return btn;
+    }
+
+    /// <summary>The race's popups under the UI root: pause, objectives, results, tutorial results, rating.</summary>
+    static PopupManager RacePopups(Transform root)
+    {
+        PopupManager pm = Build.Add<PopupManager>("PopupPanel", root);
+        pm.gameObject.AddComponent<UIPanel>();
+        pm.pausePopup = Build.Fill(Build.Popup<PausePopup>("PausePopup", pm.transform));
+        foreach (string toggle in new[] { "musicButton", "soundButton", "stickOrTiltButton" })
+            Build.Fill(pm.pausePopup.transform.Find(toggle).gameObject.AddComponent<ChangeBtnState>());
+        pm.gameObjectivePopup = Build.Popup<GameObjectivePopup>("GameObjectivePopup", pm.transform);
+        Assign(pm.gameObjectivePopup, "items", Items(pm.gameObjectivePopup.transform));
+        Build.Fill(pm.gameObjectivePopup);
+        pm.clearingPopup = Build.Popup<ClearingPopup>("ClearingPopup", pm.transform);
+        Assign(pm.clearingPopup, "items", Items(pm.clearingPopup.transform));
+        Build.Fill(pm.clearingPopup);
+        pm.clearingTutorialPopup = Build.Fill(Build.Popup<ClearingTutorialPopup>("ClearingTutorialPopup", pm.transform));
+        pm.ratingPopup = Build.Fill(Build.Popup<RatingPopup>("RatingPopup", pm.transform));
+        return pm;
+    }
+
+    /// <summary>Three objective rows: a text and a tick.</summary>
+    static ObjectiveItem[] Items(Transform parent)
+    {
+        ObjectiveItem[] items = new ObjectiveItem[3];
+        for (int i = 0; i < 3; i++)
+            items[i] = Build.Fill(Build.Add<ObjectiveItem>("Item" + i, parent));
+        return items;
+    }
+
+    /// <summary>The track: start point, slope, ramp, ground, glider pickup, race points, finish.</summary>
+    static RaceTrackManager RaceTrack()
+    {
+        RaceTrackManager track = Build.Add<RaceTrackManager>("Racetrack");
+        track.highPerformPrefabNames = track.midPerformPrefabNames = track.underMidPerformPrefabNames = new string[0];
+        track.lowPerformPrefabNames = track.worstPerformPrefabNames = track.superWorstPerformPrefabNames = new string[0];
+        Transform scene = Build.Obj("scene", track.transform).transform;
+        Quaternion slope = Quaternion.Euler(RaceSlope, 0, 0);
+        track.startPoint = Build.Obj("StartPoint", track.transform).transform;
+        track.startPoint.position = OnTrack(0, 10, 1);
+        track.startPoint.rotation = slope;
+
+        Box("Slope", scene, "Racetrack", OnTrack(0, RaceDropAt / 2, -1), slope, new Vector3(60, 2, RaceDropAt));
+        Box("SlopeBelowDrop", scene, "Racetrack", OnTrack(0, (RaceDropAt + RaceLength) / 2, -1), slope, new Vector3(60, 2, RaceLength - RaceDropAt));
+        Box("Mountain", scene, "Mountain", OnTrack(0, RaceLength / 2, -3), slope, new Vector3(1000, 2, RaceLength + 400));
+        // The ramp rises 20 degrees from the slope, its lower end sunk in it.
+        float rise = 20f, len = 14f;
+        Box("Ramp", scene, "Racetrack", OnTrack(0, RaceRampAt + len / 2 * Mathf.Cos(rise * Mathf.Deg2Rad), len / 2 * Mathf.Sin(rise * Mathf.Deg2Rad) - 0.6f),
+            Quaternion.Euler(RaceSlope - rise, 0, 0), new Vector3(12, 1, len)).tag = "Feitai";
+        Prefabs.GliderPickup(scene, OnTrack(0, RaceGliderAt, 2));
+        BoxCollider finish = Box("LevelFinish", scene, "Default", OnTrack(0, RaceFinishAt, 5), slope, new Vector3(200, 40, 2));
+        finish.isTrigger = true;
+        finish.gameObject.AddComponent<LevelFinishTrigger>();
+
+        // Race points every 50 m down the middle, named with fixed width so that they sort in track order.
+        Transform xuedao = Build.Obj("xuedao", Build.Obj("Basic", scene).transform).transform;
+        foreach (string group in new[] { "PlayerRacePoints", "AiRacePoints" })
+        {
+            Transform points = Build.Obj("Group0", Build.Obj(group, xuedao).transform).transform;
+            for (int i = 1; i * 50 <= RaceFinishAt + 100; i++)
+                Build.Obj("p" + i.ToString("D3"), points).transform.position = OnTrack(0, i * 50, 1);
+        }
+        return track;
+    }
+
+    static BoxCollider Box(string name, Transform parent, string layer, Vector3 position, Quaternion rotation, Vector3 size)
+    {
+        BoxCollider box = Build.Add<BoxCollider>(name, parent);
+        box.gameObject.layer = LayerMask.NameToLayer(layer);
+        box.transform.position = position;
+        box.transform.rotation = rotation;
+        box.size = size;
+        return box;
+    }
+
+    /// <summary>The player at the start point and the three AI riders beside and behind it (AIManager
+    /// removes them on levels that are not Rank races).</summary>
+    static GameObject[] Riders(UIController ui)
+    {
+        GameObject[] chars = new GameObject[4];
+        chars[0] = Rider("Player", false, OnTrack(0, 10, 1), ui).gameObject;
+        for (int i = 0; i < 3; i++)
+            chars[i + 1] = Rider("AiPlayer" + i, true, OnTrack(4 * i - 4, 6, 1), ui).gameObject;
+        return chars;
+    }
+
+    /// <summary>A rider as the scene holds it, before CharacterContainer.Awake hangs the model and board in:
+    /// RollContainer (the model's parent, rolled in stunts), BoardContainer (the board's capsule), Glider,
+    /// the camera's follow point, the ground probes, the board and hand markers.</summary>
+    static CharacterContainer Rider(string name, bool ai, Vector3 position, UIController ui)
+    {
+        Transform t = Build.Obj(name).transform;
+        t.position = position;
+        t.rotation = Quaternion.Euler(RaceSlope, 0, 0);
+        t.gameObject.AddComponent<Rigidbody>();
+        CharacterContainer cc = t.gameObject.AddComponent<CharacterContainer>();
+        cc.isAi = ai;
+        MCharacterController ctrl = cc.charCtrl = t.gameObject.AddComponent<MCharacterController>();
+        ctrl.charContainer = cc;
+        // The jump: two physics steps of 5 m/s each, as the inspector's jump settings give it.
+        ctrl.jumpAcc = new Vector3(0, 5, 0);
+        ctrl.jumpMode = ForceMode.VelocityChange;
+        cc.inputCtrl = t.gameObject.AddComponent<InputController>();
+        cc.glideCtrl = t.gameObject.AddComponent<GlideController>();
+        // Gliding climbs at 8 m/s up to 15 m above the ground (the curve is read at height - 15).
+        cc.glideCtrl.glideUpSpeedCurve = new AnimationCurve(new Keyframe(-15, 8), new Keyframe(-2, 8), new Keyframe(0, 0));
+        Build.Obj("RollContainer", t);
+        CapsuleCollider capsule = Build.Add<CapsuleCollider>("BoardContainer", t);
+        capsule.direction = 2;
+        capsule.radius = 0.3f;
+        Build.Obj("Glider", t);
+        ctrl.cameraTarget = Build.Obj("CameraTargetTarget", t).transform;
+        ctrl.charHead = Marker("CharHead", t, 0.75f);
+        ctrl.charMid = Marker("CharMid", t, 0);
+        ctrl.charTail = Marker("CharTail", t, -0.75f);
+        cc.boardHead = Build.Obj("BoardHead", t).transform;
+        cc.boardMid = Build.Obj("BoardMid", t).transform;
+        cc.boardTail = Build.Obj("BoardTail", t).transform;
+        cc.leftHand = Build.Obj("LeftHand", t).transform;
+        cc.rightHand = Build.Obj("RightHand", t).transform;
+        if (ai)
+        {
+            AINavigation navi = cc.aiNavi = t.gameObject.AddComponent<AINavigation>();
+            Assign(navi, "inputCtrl", cc.inputCtrl);
+            Assign(navi, "charContainer", cc);
+            return cc;
+        }
+        cc.SkillInputManager = ui.skillInputManager;
+        cc.playerNavi = t.gameObject.AddComponent<PlayerNavi>();
+        cc.playerNavi.charContainer = cc;
+        Assign(cc.playerNavi, "wrongWaySprite", ui.transform.Find("wrongway").GetComponent<UISprite>());
+        CharEffectsCtrl fx = cc.charEffectCtrl = t.gameObject.AddComponent<CharEffectsCtrl>();
+        fx.boardHead = cc.boardHead.gameObject;
+        fx.boardMid = cc.boardMid.gameObject;
+        fx.boardTail = cc.boardTail.gameObject;
+        fx.slowdownClip = new AnimationClip { name = "slow-down-left" };
+        fx.charContainer = cc;
+        fx.radialBlur = Camera.main.GetComponentInChildren<ImageEffect_RadialBlur>();
+        Build.Fill(fx);
+        return cc;
+    }
+
+    /// <summary>A ground probe under the rider, at board height (the model hangs 0.8 below the rider's origin).</summary>
+    static Transform Marker(string name, Transform parent, float z)
+    {
+        Transform m = Build.Obj(name, parent).transform;
+        m.localPosition = new Vector3(0, -0.7f, z);
+        return m;
+    }
+
+    /// <summary>The main camera (its first child holds the radial blur the speed effects switch).</summary>
+    static MainCameraController RaceCamera()
+    {
+        GameObject cam = Build.Obj("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        Build.Add<ImageEffect_RadialBlur>("RadialBlur", cam.transform);
+        MainCameraController ctrl = cam.AddComponent<MainCameraController>();
+        ctrl.heightDampingCurve = new AnimationCurve(new Keyframe(0, 2), new Keyframe(5, 5));
+        cam.AddComponent<MCameraFade>();
+        return ctrl;
+    }
+
+    /// <summary>The camera's target, which follows the player's camera point.</summary>
+    static void CameraTarget(MainCameraController cam, CharacterContainer player)
+    {
+        CameraTargetCtrl target = Build.Add<CameraTargetCtrl>("CameraTarget");
+        target.transform.position = player.transform.position;
+        target.player = player.charCtrl.cameraTarget;
+        target.charCtnr = player;
+        target.inAirRotationDampCurve = new AnimationCurve(new Keyframe(0, 5), new Keyframe(2, 1));
+        cam.target = target.transform;
+        cam.charContainer = player;
+    }
+
+    /// <summary>The coin counter the caught coins fly to (track coins and snowflakes).</summary>
+    static GameCoinManager RaceCoins(Transform uiRoot)
+    {
+        GameCoinManager coins = Build.Add<GameCoinManager>("CatchCoin");
+        UICoinTweener counter = Build.Add<UICoinTweener>("Coin", uiRoot.Find("TopPanel"));
+        counter.gameObject.AddComponent<UIPlayTween>();
+        Build.Label("lblCoin", counter.transform, "0");
+        coins.uiCoinTweener = counter;
+        return coins;
+    }
+
+    /// <summary>Sets a serialized field, private ones included, as the inspector does.</summary>
+    static void Assign(Component c, string field, object value)
+    {
+        c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, value);
     }
 }
