@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-// The host's typed commands: wait, click, press, release, key, stick, show, quit.
+// The host's typed commands: wait, click, press, release, key, stick, type, show, quit.
 public static class Shell
 {
     static bool registered;
@@ -59,6 +59,15 @@ public static class Shell
                     output.WriteLine("no joystick in this scene");
                 else
                     stick.SetAxis(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+                Engine.Step();
+                break;
+            case "type":
+                int eq = arg.IndexOf(" =");
+                UIInput input = eq < 0 || Find(arg.Substring(0, eq)) == null ? null : Find(arg.Substring(0, eq)).GetComponent<UIInput>();
+                if (input == null)
+                    output.WriteLine("no input at " + arg);
+                else
+                    input.value = arg.Substring(eq + 2).Trim();
                 Engine.Step();
                 break;
             case "show":

@@ -242,12 +242,12 @@ public class MainMenuTests
         string n = "UI Root/NameYourPlayer/";
         foreach (string bad in new[] { "", "Big Air" })
         {
-            Play.Get<UIInput>(n + "InputName").value = bad;
+            Play.Do("type " + n + "InputName = " + bad);
             Play.Do("click " + n + "BtnSave");
             Assert.Equal("Invalid Name!", Play.Get<UILabel>(n + "lblError").text);
             Assert.Equal("", Saved<PlayerData>(PlayerData.prefsKey).name);
         }
-        Play.Get<UIInput>(n + "InputName").value = "Yeti";
+        Play.Do("type " + n + "InputName = Yeti");
         Play.Do("click " + n + "BtnSave");
         Assert.Equal("Yeti", Saved<PlayerData>(PlayerData.prefsKey).name);
         Assert.Null(Shell.Find("UI Root/NameYourPlayer"));
