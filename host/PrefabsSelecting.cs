@@ -36,6 +36,7 @@ public static partial class Prefabs
             System.Action<string, object> set = (f, v) => typeof(LevelItem).GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(item, v);
             set("stars", stars);
             set("goButton", Build.Button("BtnGo", go.transform));
+            GuideTarget(go.transform.Find("BtnGo"), "GO");
             set("levelLock", Build.Obj("Lock", go.transform));
             Build.Fill(item);
             return go;

@@ -69,6 +69,7 @@ public static partial class Scenes
         ui.backButton = back;
         ui.popupManager = popMgr;
         Build.Fill(ui);
+        Prefabs.GuideTarget(ui.transform.Find("singlePlayerButton"), "PLAY");
         DailyBonusBtn daily = ui.transform.Find("dailyBonusButton").gameObject.AddComponent<DailyBonusBtn>();
         daily.tip = Build.Add<UISprite>("tip", daily.transform);
         daily.tip.spriteName = "tip";

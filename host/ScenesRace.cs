@@ -77,6 +77,9 @@ public static partial class Scenes
         ui.jumpButton = skills.jumpButton.gameObject;
         ui.grabLeftButton = skills.leftSkillButton.GetComponent<UIButton>();
         ui.grabRightButton = skills.rightSkillButton.GetComponent<UIButton>();
+        // Touch widgets carry colliders, as NGUI's touch needs them (the guide hooks its buttons through them).
+        foreach (Component touch in new Component[] { energy, skills.jumpButton, skills.glideButton, skills.leftSkillButton })
+            touch.gameObject.AddComponent<BoxCollider>();
 
         // Skill ratings (BigAir, Juggler, SkiMaster, glide, perfect/pity) with a score of four digit sprites.
         SkillLevelManager levels = ui.skillLevelManager = Build.Add<SkillLevelManager>("SkillLevelManager", root);

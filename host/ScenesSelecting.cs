@@ -30,6 +30,7 @@ public static partial class Scenes
         ssc.backButton = Build.Button("BtnBack", top.transform);
         ssc.warehouseButton = Build.Button("BtnWarehouse", top.transform);
         Build.Obj("Bubble", ssc.warehouseButton.transform).SetActive(false);   // shown by SelectSceneContainer.Start
+        Prefabs.GuideTarget(ssc.warehouseButton.transform, "WAREHOUSE");
         MoreCoin coin = Build.Button("BtnCoin", top.transform).gameObject.AddComponent<MoreCoin>();
         coin.coinLabel = ssc.coinLabel = Build.Label("lblCoin", coin.transform);
         ssc.spLabel = Build.Label("lblSp", Build.Button("BtnSp", top.transform, pm, "PopupSp").transform);
@@ -47,6 +48,7 @@ public static partial class Scenes
         ssc.charPanel = sc.charPanel = cp.GetComponent<UIPanel>();
         sc.charLeftButton = Build.Button("BtnCharLeft", cp);
         sc.charRightButton = Build.Button("BtnCharRight", cp);
+        Prefabs.GuideTarget(sc.charRightButton.transform, ">");
         sc.boardLeftButton = Build.Button("BtnBoardLeft", cp);
         sc.boardRightButton = Build.Button("BtnBoardRight", cp);
         sc.selectCharButton = Build.Button("TabChar", cp);
@@ -103,6 +105,7 @@ public static partial class Scenes
         SetSerialized(p, "items", items);
         SetSerialized(p, "bestTimeOrRankLabel", Build.Label("Value", Build.Label("lblBestTimeOrRank", p.transform).transform));
         SetSerialized(p, "goButton", Build.Button("BtnGo", p.transform));
+        Prefabs.GuideTarget(p.transform.Find("BtnGo"), "GO");
         SetSerialized(p, "cancelButton", Build.Button("BtnCancel", p.transform));
         return Build.Fill(p);
     }

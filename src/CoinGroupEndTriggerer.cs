@@ -6,4 +6,16 @@ using UnityEngine;
 public class CoinGroupEndTriggerer : MonoBehaviour {
 	public int[] showGroup;
     string PlayerName = "Player";
+
+	/// <summary>
+	/// Hides the groups behind the first listed one, then shows the listed groups.
+	/// </summary>
+	void OnTriggerEnter(Collider other) {
+		if (other.transform.root.name == PlayerName && showGroup.Length > 0) {
+			GameCoinManager.Instance.HidePrevGroups(showGroup[0]);
+			foreach (int id in showGroup) {
+				GameCoinManager.Instance.ShowGroup(id);
+			}
+		}
+	}
 }

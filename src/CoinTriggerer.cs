@@ -18,4 +18,14 @@ public class CoinTriggerer : MonoBehaviour, IPoolable {
 
     bool triggered = false;
     string PlayerName = "Player";
+
+    /// <summary>
+    /// The player catches the coin once: it flies to the coin counter.
+    /// </summary>
+    void OnTriggerEnter(Collider other) {
+        if (!triggered && other.transform.root.name == PlayerName) {
+            triggered = true;
+            GameCoinManager.Instance.OnCatchCoin(gameObject);
+        }
+    }
 }

@@ -162,6 +162,7 @@ public class GameCoinManager : MonoBehaviour {
         uiCoinTweener.SetCoinNum(coinNum);
 
 		InitScreenPosOfCoins();
+		InitCoinGroups();
     }
 
 	public void OnCatchCoin(GameObject coin, bool resetPos = false) {

@@ -320,6 +320,8 @@ public class GuideManager : MonoBehaviour
 
                 // make pointer in proper position
                 pointers[i] = GameObject.Instantiate(GuideManager.Instance.pointer.gameObject) as GameObject;
+                // The template is hidden after each step (DisableAllWidgets), so the copy is shown here.
+                pointers[i].SetActiveRecursively(true);
 				Debug.LogWarning (pointers [i].name);
                 UISprite sprite = pointers[i].GetComponent<UISprite>();
                 if (sprite)

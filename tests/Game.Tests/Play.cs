@@ -19,6 +19,8 @@ public static class Play
         // Statics a new process starts without (Engine.Reset sends no OnDisable, so old listeners would stay).
         typeof(GameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(EventManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        foreach (FieldInfo f in typeof(GameEventManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            f.SetValue(null, null);
         SceneManager.ShowShopImmedietlyInSelecting = false;
         SceneManager.CurrScene = SceneManager.SceneEnum.NONE;
         SceneManager.CurrSceneName = "MainMenuScene";

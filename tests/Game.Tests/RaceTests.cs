@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using ConfigManager;
 using UnityEngine;
 using Xunit;
@@ -10,19 +9,10 @@ public class RaceTests
 {
     public const string Btn = "UI Root/InputUIContainer/SkillBtnContainer/", Pause = "UI Root/PopupPanel/PausePopup/";
 
-    /// <summary>Drops the handlers that earlier tests' scenes left on the game's static events (a reset
-    /// destroys objects unheard, so their OnDisable never unsubscribed them).</summary>
-    public static void ForgetOldScenes()
-    {
-        foreach (FieldInfo f in typeof(GameEventManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-            f.SetValue(null, null);
-    }
-
     /// <summary>A returning player (Jack on Classic; or the given save) enters a level as the selecting scene's Go does.</summary>
     public static CharacterContainer Enter(int level = 4, string folder = null)
     {
         if (folder == null) Play.ReturningPlayer(); else Play.ToMainMenu(folder);
-        ForgetOldScenes();
         CommonContainer.Scene.SelectedCharacter = Play.Player.characters[0];
         CommonContainer.Scene.SelectedBoard = Play.Player.boards[0];
         CommonContainer.Scene.SelectedLevel = levelConfig.GetLevelInfo(level);
@@ -49,7 +39,6 @@ public class RaceTests
 
     static float Speed(CharacterContainer p) { return p.charCtrl.rigidbody.velocity.magnitude; }
     static float Heading(CharacterContainer p) { return Math3d.AngleAroundAxis(Vector3.forward, p.transform.forward, Vector3.up); }
-    static bool Active(string path) { GameObject go = Shell.Find(path); return go != null && go.activeInHierarchy; }
     static string Label(string path) { return Play.Get<UILabel>(path).text; }
     static UISprite Sprite(string path) { return Play.Get<UISprite>(path); }
     static float Energy { get { return Sprite("UI Root/TopPanel/sptEnergy").fillAmount; } }
@@ -98,7 +87,6 @@ public class RaceTests
     public void GoOnALevelCardCountsDown321GoThenTheClockCountsSeconds()
     {
         Play.ReturningPlayer();
-        ForgetOldScenes();
         Play.Do("click UI Root/MainPanel/singlePlayerButton", "wait 1", "click UI Root/RacePanel/ScrollView/LevelGrid/LevelItem1/BtnGo", "wait 1");
         Play.Do("click UI Root/PopupPanel/ObjectivePopup/BtnGo");
         CharacterContainer p = UntilRace();
@@ -115,10 +103,10 @@ public class RaceTests
         Assert.Equal(new[] { "3", "2", "1", "0" }, shown);
         Assert.Equal(new[] { 0, 1.6f, 3.7f, 5.8f }, at.ToArray(), new Near(0.05f));
         Assert.Equal(start, p.transform.position, new Near(0.5f));   // nobody moves before "go"
-        Assert.False(Active("UI Root/TopPanel") || Active("UI Root/InputUIContainer/NguiJoystick"));
+        Assert.False(Play.Active("UI Root/TopPanel") || Play.Active("UI Root/InputUIContainer/NguiJoystick"));
         Play.Do("wait 0.2");
         Assert.Equal("00:00", Label("UI Root/TopPanel/lblTime"));
-        Assert.True(Active("UI Root/InputUIContainer/NguiJoystick") && Active("UI Root/TopPanel/BtnPause"));
+        Assert.True(Play.Active("UI Root/InputUIContainer/NguiJoystick") && Play.Active("UI Root/TopPanel/BtnPause"));
         Play.Do("wait 1");
         Assert.Equal("00:01", Label("UI Root/TopPanel/lblTime"));
         Play.Do("wait 2");
@@ -159,13 +147,13 @@ public class RaceTests
         Play.Do("stick 0 0");
         Assert.True(Mathf.Abs(Heading(p)) > 170, "turned round: " + Heading(p));
         Play.Do("wait 2");
-        Assert.True(Active("UI Root/wrongway") && p.charCtrl.isWrongWay);
+        Assert.True(Play.Active("UI Root/wrongway") && p.charCtrl.isWrongWay);
         Assert.True(p.charCtrl.speedDebuffCoefficient < 0.2f && Speed(p) < 1);
         Play.Do("stick 1 0");
         for (int i = 0; i < 400 && Mathf.Abs(Heading(p)) > 10; i++)   // back down the slope
             Play.Do("wait 0.02");
         Play.Do("stick 0 0", "wait 1");
-        Assert.False(Active("UI Root/wrongway") || p.charCtrl.isWrongWay);
+        Assert.False(Play.Active("UI Root/wrongway") || p.charCtrl.isWrongWay);
         Assert.True(Speed(p) > 5, "skis on: " + Speed(p));
     }
 
@@ -279,9 +267,9 @@ public class RaceTests
     public void TheGliderPickupSwapsJumpForGlideWhichGlidesAndScoresUntilItsEnergyRunsOut()
     {
         CharacterContainer p = Race();
-        Assert.False(Active(Btn + "BtnGlide"));
+        Assert.False(Play.Active(Btn + "BtnGlide"));
         while (p.transform.position.z < Scenes.RaceGliderAt + 5) Play.Do("wait 0.1");
-        Assert.True(Active(Btn + "BtnGlide") && !Active(Btn + "BtnJump") && Active("UI Root/TopPanel/sptGlideEnergy"));
+        Assert.True(Play.Active(Btn + "BtnGlide") && !Play.Active(Btn + "BtnJump") && Play.Active("UI Root/TopPanel/sptGlideEnergy"));
         Assert.Equal(1, Sprite("UI Root/TopPanel/sptGlideEnergy").fillAmount);
         Play.Do("press " + Btn + "BtnGlide", "wait 1");
         Assert.Equal(CharacterContainer.MainState.None, p.CurrMainState);   // gliding
@@ -289,7 +277,7 @@ public class RaceTests
         Assert.Equal(0.8f, Sprite("UI Root/TopPanel/sptGlideEnergy").fillAmount, 1);
         Assert.InRange(int.Parse(Score), 31, 35);   // 33 a second
         Play.Do("wait 4.1");
-        Assert.True(!Active(Btn + "BtnGlide") && Active(Btn + "BtnJump") && !Active("UI Root/TopPanel/sptGlideEnergy"));
+        Assert.True(!Play.Active(Btn + "BtnGlide") && Play.Active(Btn + "BtnJump") && !Play.Active("UI Root/TopPanel/sptGlideEnergy"));
         Assert.Equal(CharacterContainer.MainState.InAir, p.CurrMainState);   // skiing again, in the air
         Assert.InRange(int.Parse(Score), 160, 170);
         While(p, true);
@@ -304,24 +292,24 @@ public class RaceTests
         Vector3 at = p.transform.position;
         string clock = Label("UI Root/TopPanel/lblTime");
         Play.Do("wait 2");
-        Assert.True(Time.timeScale == 0 && Active(Pause + "resumeButton"));
+        Assert.True(Time.timeScale == 0 && Play.Active(Pause + "resumeButton"));
         Assert.Equal(at, p.transform.position);
         Assert.Equal(clock, Label("UI Root/TopPanel/lblTime"));
         Play.Do("click " + Pause + "objectiveButton", "wait 0.5");
         Assert.Equal("Get score > 2000", Label("UI Root/PopupPanel/GameObjectivePopup/Item1/content"));
         Assert.Equal("Use Time < 110s", Label("UI Root/PopupPanel/GameObjectivePopup/Item2/content"));
         Play.Do("key Escape", "wait 0.5");   // closes the objectives only
-        Assert.True(!Active("UI Root/PopupPanel/GameObjectivePopup") && Active(Pause + "resumeButton"));
+        Assert.True(!Play.Active("UI Root/PopupPanel/GameObjectivePopup") && Play.Active(Pause + "resumeButton"));
         Play.Do("click " + Pause + "musicButton", "click " + Pause + "soundButton", "click " + Pause + "stickOrTiltButton");
         Assert.False(Play.Settings.musicOn || Play.Settings.soundOn || Play.Settings.isStick);
-        Assert.True(Active(Pause + "musicButton/unselectedWidget") && !Active(Pause + "musicButton/selectedWidget"));
+        Assert.True(Play.Active(Pause + "musicButton/unselectedWidget") && !Play.Active(Pause + "musicButton/selectedWidget"));
         Play.Do("click " + Pause + "stickOrTiltButton", "click " + Pause + "resumeButton", "wait 0.5");
-        Assert.True(Play.Settings.isStick && Time.timeScale == 1 && !Active(Pause + "resumeButton"));
+        Assert.True(Play.Settings.isStick && Time.timeScale == 1 && !Play.Active(Pause + "resumeButton"));
         Assert.True(p.transform.position.z > at.z + 1);
         Play.Do("key Escape", "wait 0.5");
-        Assert.True(Time.timeScale == 0 && Active(Pause + "resumeButton"));
+        Assert.True(Time.timeScale == 0 && Play.Active(Pause + "resumeButton"));
         Play.Do("key Escape", "wait 0.5");
-        Assert.True(Time.timeScale == 1 && !Active(Pause + "resumeButton"));
+        Assert.True(Time.timeScale == 1 && !Play.Active(Pause + "resumeButton"));
     }
 
     [Fact]
