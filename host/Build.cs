@@ -58,6 +58,12 @@ public static class Build
         return popup;
     }
 
+    /// <summary>Sets a serialized field, private ones included, as the inspector does.</summary>
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
     /// <summary>Gives every still-empty serialized GameObject or Component field of c a blank child
     /// object named after the field, holding a component of the field's type.</summary>
     public static T Fill<T>(T c) where T : Component

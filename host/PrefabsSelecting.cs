@@ -33,11 +33,10 @@ public static partial class Prefabs
             GameObject[] stars = new GameObject[3];
             for (int i = 0; i < 3; i++)
                 stars[i] = Build.Obj("Star" + i, go.transform);
-            System.Action<string, object> set = (f, v) => typeof(LevelItem).GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(item, v);
-            set("stars", stars);
-            set("goButton", Build.Button("BtnGo", go.transform));
+            Build.Set(item, "stars", stars);
+            Build.Set(item, "goButton", Build.Button("BtnGo", go.transform));
             GuideTarget(go.transform.Find("BtnGo"), "GO");
-            set("levelLock", Build.Obj("Lock", go.transform));
+            Build.Set(item, "levelLock", Build.Obj("Lock", go.transform));
             Build.Fill(item);
             return go;
         });

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 
 // The main menu scene.
@@ -57,9 +56,9 @@ public static partial class Scenes
             Build.Obj("Pos3D" + i, award.transform).transform.localPosition = new Vector3(-200 + 200 * i, 0, 0);
         machine.slotAwardMngr = award;
         Build.Fill(machine);
-        Set(slot, "spinButton", Build.Button("BtnSpin", slot.transform, machine, "DoSpin"));
-        Set(slot, "AwardPanel", award.gameObject);
-        Set(slot, "slotMachine", machine);
+        Build.Set(slot, "spinButton", Build.Button("BtnSpin", slot.transform, machine, "DoSpin"));
+        Build.Set(slot, "AwardPanel", award.gameObject);
+        Build.Set(slot, "slotMachine", machine);
         popMgr.slotPopup = slot;
 
         // The menu's buttons; the daily bonus button carries its tip, more games its red dot.
@@ -89,11 +88,5 @@ public static partial class Scenes
         mgr.popMgr = popMgr;
         mgr.beginningUiCtrl = ui;
         mgr.playerObj = Build.Obj("Player", mgr.transform);
-    }
-
-    /// <summary>Sets a serialized field, public or private, as the inspector does.</summary>
-    static void Set(Component c, string field, object value)
-    {
-        c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, value);
     }
 }

@@ -67,15 +67,15 @@ public static partial class Scenes
         Transform attrs = Build.Obj("Attrs", cp).transform;
         sc.moveforwardSpeedSlider = Build.Add<UISlider>("Speed", attrs);
         sc.moveforwardSpeedLimitSlider = Build.Add<UISlider>("SpeedLimit", attrs);
-        SetSerialized(sc, "moveforwardSpeedValueLabel", Build.Label("lblSpeed", attrs));
+        Build.Set(sc, "moveforwardSpeedValueLabel", Build.Label("lblSpeed", attrs));
         sc.moveforwardSpeedUpgrader = Build.Button("BtnSpeedUp", attrs);
         sc.inAirGravAccSlider = Build.Add<UISlider>("Gravity", attrs);
         sc.inAirGravAccLimitSlider = Build.Add<UISlider>("GravityLimit", attrs);
-        SetSerialized(sc, "inAirGravAccValueLabel", Build.Label("lblGravity", attrs));
+        Build.Set(sc, "inAirGravAccValueLabel", Build.Label("lblGravity", attrs));
         sc.inAirGravAccUpgrader = Build.Button("BtnGravityUp", attrs);
         sc.skillSpeedSlider = Build.Add<UISlider>("Skill", attrs);
         sc.skillSpeedLimitSlider = Build.Add<UISlider>("SkillLimit", attrs);
-        SetSerialized(sc, "skillSpeedValueLabel", Build.Label("lblSkill", attrs));
+        Build.Set(sc, "skillSpeedValueLabel", Build.Label("lblSkill", attrs));
         sc.skillSpeedUpgrader = Build.Button("BtnSkillUp", attrs);
         sc.playerObj = player;
         Build.Fill(sc);
@@ -102,11 +102,11 @@ public static partial class Scenes
         ObjectiveItem[] items = new ObjectiveItem[3];
         for (int i = 0; i < 3; i++)
             items[i] = Build.Fill(Build.Add<ObjectiveItem>("Item" + i, p.transform));
-        SetSerialized(p, "items", items);
-        SetSerialized(p, "bestTimeOrRankLabel", Build.Label("Value", Build.Label("lblBestTimeOrRank", p.transform).transform));
-        SetSerialized(p, "goButton", Build.Button("BtnGo", p.transform));
+        Build.Set(p, "items", items);
+        Build.Set(p, "bestTimeOrRankLabel", Build.Label("Value", Build.Label("lblBestTimeOrRank", p.transform).transform));
+        Build.Set(p, "goButton", Build.Button("BtnGo", p.transform));
         Prefabs.GuideTarget(p.transform.Find("BtnGo"), "GO");
-        SetSerialized(p, "cancelButton", Build.Button("BtnCancel", p.transform));
+        Build.Set(p, "cancelButton", Build.Button("BtnCancel", p.transform));
         return Build.Fill(p);
     }
 
@@ -114,7 +114,7 @@ public static partial class Scenes
     static ShopPopup CoinShopPopup(Transform parent)
     {
         ShopPopup p = Build.Popup<ShopPopup>("ShopPopup", parent);
-        SetSerialized(p, "coinItemGrid", Build.Add<UIGrid>("CoinItemGrid", p.transform));
+        Build.Set(p, "coinItemGrid", Build.Add<UIGrid>("CoinItemGrid", p.transform));
         return p;
     }
 
@@ -126,10 +126,5 @@ public static partial class Scenes
         p.infoLabel = Build.Label("lblInfo", p.transform);
         p.okButton = Build.Button("BtnOk", p.transform);
         return p;
-    }
-
-    static void SetSerialized(object target, string name, object value)
-    {
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
     }
 }
