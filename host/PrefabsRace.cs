@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// The prefabs the race loads by path: the scene camera and the track coin; and the glider pickup the
+// The prefabs the race loads by path: the scene camera and the track coin (a trigger the player
+// catches; GameCoinManager pools it); and the glider pickup the
 // race scene places (the tutorial's Guide/GliderTrigger is another).
 public static partial class Prefabs
 {
@@ -10,7 +11,9 @@ public static partial class Prefabs
         Engine.RegisterPrefab("Coin/Coin", () =>
         {
             GameObject coin = Build.Obj("Coin");
-            coin.AddComponent<BoxCollider>().isTrigger = true;
+            BoxCollider box = coin.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(2, 2, 2);
             coin.AddComponent<CoinTriggerer>();
             return coin;
         });

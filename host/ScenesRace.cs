@@ -1,13 +1,15 @@
-using System.Reflection;
 using UnityEngine;
 
 // The game scenes (GameScene_USA, _Japan, _Switzerland, _Britain, _Russia, BonusLevel): alike but for the name.
 // The track is a blank placeholder: a long straight slope of boxes on layer Racetrack (5 degrees down
 // along +Z) with a ramp tagged "Feitai" just before a drop of 100 m (air for long stunts), ground on
-// layer Mountain below, a glider pickup, the race points and the finish trigger across the bottom.
+// layer Mountain below, a glider pickup, the race points and the finish trigger across the bottom;
+// past the tutorial's stretch: a booster, a row of flags, a snowflake and three groups of track coins.
 public static partial class Scenes
 {
     public const float RaceSlope = 5f, RaceLength = 3000f, RaceGliderAt = 100f, RaceRampAt = 150f, RaceDropAt = 165f, RaceDrop = 100f, RaceFinishAt = 2500f;
+    public const float RaceBoosterAt = 1000f, RaceFlagsAt = 1100f, RaceFlagGap = 30f, RaceSnowflakeAt = 1450f, RaceCoinsAt = 1500f;
+    public const int RaceFlagCount = 10;
 
     /// <summary>A point on the track: x across, d along the slope (downhill), h above its surface.</summary>
     public static Vector3 OnTrack(float x, float d, float h)
@@ -30,6 +32,8 @@ public static partial class Scenes
         for (int i = 0; i < 3; i++)
             msc.aiManager.aiNavis[i] = msc.chars[i + 1].GetComponent<AINavigation>();
         msc.clearingSystem = Build.Add<ClearingSystem>("ClearingSystem");
+        RaceFlags();
+        RaceRank(ui, msc.chars);
         CameraTarget(msc.cameraCtrl, msc.chars[0].GetComponent<CharacterContainer>());
         msc.gameCoinManager = RaceCoins(ui.transform);
         Build.Add<WeatherSystem>("WeatherSystem");
@@ -115,14 +119,33 @@ public static partial class Scenes
         foreach (string toggle in new[] { "musicButton", "soundButton", "stickOrTiltButton" })
             Build.Fill(pm.pausePopup.transform.Find(toggle).gameObject.AddComponent<ChangeBtnState>());
         pm.gameObjectivePopup = Build.Popup<GameObjectivePopup>("GameObjectivePopup", pm.transform);
-        Assign(pm.gameObjectivePopup, "items", Items(pm.gameObjectivePopup.transform));
+        Build.Set(pm.gameObjectivePopup, "items", Items(pm.gameObjectivePopup.transform));
         Build.Fill(pm.gameObjectivePopup);
-        pm.clearingPopup = Build.Popup<ClearingPopup>("ClearingPopup", pm.transform);
-        Assign(pm.clearingPopup, "items", Items(pm.clearingPopup.transform));
-        Build.Fill(pm.clearingPopup);
+        pm.clearingPopup = ResultsPopup(pm.transform);
         pm.clearingTutorialPopup = Build.Fill(Build.Popup<ClearingTutorialPopup>("ClearingTutorialPopup", pm.transform));
         pm.ratingPopup = Build.Fill(Build.Popup<RatingPopup>("RatingPopup", pm.transform));
         return pm;
+    }
+
+    /// <summary>The results: three stars that scale in, the best score and best time or rank (each with a
+    /// "new" badge; the latter's parent label says which), the coin count, objectives, Back/Retry/Next.</summary>
+    static ClearingPopup ResultsPopup(Transform parent)
+    {
+        ClearingPopup cp = Build.Popup<ClearingPopup>("ClearingPopup", parent);
+        cp.stars = new UISprite[3];
+        for (int i = 0; i < 3; i++)
+        {
+            cp.stars[i] = Build.Add<UISprite>("Star" + i, cp.transform);
+            TweenScale pop = cp.stars[i].gameObject.AddComponent<TweenScale>();
+            pop.from = Vector3.zero; pop.to = Vector3.one; pop.duration = 0.2f; pop.enabled = false;
+        }
+        cp.bestScoreLabel = Build.Label("lblBestScore", cp.transform);
+        cp.bestTimeOrRankLabel = Build.Label("lblBest", Build.Label("lblBestTimeOrRank", cp.transform).transform);
+        foreach (UILabel best in new[] { cp.bestScoreLabel, cp.bestTimeOrRankLabel })
+            Build.Add<UISprite>("sptNew", best.transform).gameObject.AddComponent<TweenAlpha>().enabled = false;
+        cp.coinLabel = Build.Label("lblCoin", cp.transform);
+        Build.Set(cp, "items", Items(cp.transform));
+        return Build.Fill(cp);
     }
 
     /// <summary>Three objective rows: a text and a tick.</summary>
@@ -154,6 +177,7 @@ public static partial class Scenes
         Box("Ramp", scene, "Racetrack", OnTrack(0, RaceRampAt + len / 2 * Mathf.Cos(rise * Mathf.Deg2Rad), len / 2 * Mathf.Sin(rise * Mathf.Deg2Rad) - 0.6f),
             Quaternion.Euler(RaceSlope - rise, 0, 0), new Vector3(12, 1, len)).tag = "Feitai";
         Prefabs.GliderPickup(scene, OnTrack(0, RaceGliderAt, 2));
+        RacePickups(track.transform, scene);
         BoxCollider finish = Box("LevelFinish", scene, "Default", OnTrack(0, RaceFinishAt, 5), slope, new Vector3(200, 40, 2));
         finish.isTrigger = true;
         finish.gameObject.AddComponent<LevelFinishTrigger>();
@@ -167,6 +191,54 @@ public static partial class Scenes
                 Build.Obj("p" + i.ToString("D3"), points).transform.position = OnTrack(0, i * 50, 1);
         }
         return track;
+    }
+
+    /// <summary>A booster under "jiasu" (RaceTrackManager gathers and, on Flag levels, removes them), a
+    /// snowflake, and the ends of the first two coin groups (Coin/&lt;scene&gt;_CoinPositions: groups of five
+    /// coins, 10 m apart, each group 100 m on from the last), each showing the next group.</summary>
+    static void RacePickups(Transform track, Transform scene)
+    {
+        Quaternion slope = Quaternion.Euler(RaceSlope, 0, 0);
+        BoxCollider booster = Box("Booster", Build.Obj("jiasu", track).transform, "Default", OnTrack(0, RaceBoosterAt, 2), slope, new Vector3(12, 6, 2));
+        booster.isTrigger = true;
+        booster.gameObject.AddComponent<Booster>();
+        BoxCollider snowflake = Box("Snowflake", scene, "Default", OnTrack(0, RaceSnowflakeAt, 1.5f), slope, new Vector3(4, 4, 4));
+        snowflake.isTrigger = true;
+        snowflake.gameObject.AddComponent<SnowflakeTriggerer>();
+        Build.Obj("Wave_arrow", snowflake.transform);
+        for (int g = 0; g < 2; g++)
+        {
+            BoxCollider end = Box("CoinGroupEnd" + g, scene, "Default", OnTrack(0, RaceCoinsAt + 100 * g + 60, 0), slope, new Vector3(200, 40, 2));
+            end.isTrigger = true;
+            end.gameObject.AddComponent<CoinGroupEndTriggerer>().showGroup = new[] { g + 1 };
+        }
+    }
+
+    /// <summary>The row of flags down the middle, on their own root with its FlagManager.</summary>
+    static void RaceFlags()
+    {
+        Transform flags = Build.Add<FlagManager>("Flags").transform;
+        for (int i = 1; i <= RaceFlagCount; i++)
+        {
+            BoxCollider gate = Box("Flag" + i, flags, "Default", OnTrack(0, RaceFlagsAt + RaceFlagGap * (i - 1), 2), Quaternion.Euler(RaceSlope, 0, 0), new Vector3(8, 6, 1));
+            gate.isTrigger = true;
+            FlagTriggerer flag = gate.gameObject.AddComponent<FlagTriggerer>();
+            flag.circle = Build.Obj("circle", gate.transform).transform;
+            flag.circle.gameObject.AddComponent<MeshRenderer>();
+        }
+    }
+
+    /// <summary>The live rank on the top panel: the player's place among the AI riders (on levels that are
+    /// not Rank races RankSystem shows 1 of 1 and removes itself).</summary>
+    static void RaceRank(UIController ui, GameObject[] chars)
+    {
+        RankSystem rank = Build.Add<RankSystem>("Rank", ui.topPanel.transform);
+        rank.rankLabel = Build.Label("lblRank", rank.transform);
+        rank.rankBaseLabel = Build.Label("lblRankBase", rank.transform);
+        rank.playerNavi = chars[0].GetComponent<PlayerNavi>();
+        rank.aiNavi0 = chars[1].GetComponent<AINavigation>();
+        rank.aiNavi1 = chars[2].GetComponent<AINavigation>();
+        rank.aiNavi2 = chars[3].GetComponent<AINavigation>();
     }
 
     static BoxCollider Box(string name, Transform parent, string layer, Vector3 position, Quaternion rotation, Vector3 size)
@@ -227,14 +299,14 @@ public static partial class Scenes
         if (ai)
         {
             AINavigation navi = cc.aiNavi = t.gameObject.AddComponent<AINavigation>();
-            Assign(navi, "inputCtrl", cc.inputCtrl);
-            Assign(navi, "charContainer", cc);
+            Build.Set(navi, "inputCtrl", cc.inputCtrl);
+            Build.Set(navi, "charContainer", cc);
             return cc;
         }
         cc.SkillInputManager = ui.skillInputManager;
         cc.playerNavi = t.gameObject.AddComponent<PlayerNavi>();
         cc.playerNavi.charContainer = cc;
-        Assign(cc.playerNavi, "wrongWaySprite", ui.transform.Find("wrongway").GetComponent<UISprite>());
+        Build.Set(cc.playerNavi, "wrongWaySprite", ui.transform.Find("wrongway").GetComponent<UISprite>());
         CharEffectsCtrl fx = cc.charEffectCtrl = t.gameObject.AddComponent<CharEffectsCtrl>();
         fx.boardHead = cc.boardHead.gameObject;
         fx.boardMid = cc.boardMid.gameObject;
@@ -288,11 +360,5 @@ public static partial class Scenes
         Build.Label("lblCoin", counter.transform, "0");
         coins.uiCoinTweener = counter;
         return coins;
-    }
-
-    /// <summary>Sets a serialized field, private ones included, as the inspector does.</summary>
-    static void Assign(Component c, string field, object value)
-    {
-        c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, value);
     }
 }

@@ -7,9 +7,7 @@ public class CoinGroupEndTriggerer : MonoBehaviour {
 	public int[] showGroup;
     string PlayerName = "Player";
 
-	/// <summary>
-	/// Hides the groups behind the first listed one, then shows the listed groups.
-	/// </summary>
+	// Hides the groups behind the first listed one, then shows the listed groups.
 	void OnTriggerEnter(Collider other) {
 		if (other.transform.root.name == PlayerName && showGroup.Length > 0) {
 			GameCoinManager.Instance.HidePrevGroups(showGroup[0]);

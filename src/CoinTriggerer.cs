@@ -19,9 +19,7 @@ public class CoinTriggerer : MonoBehaviour, IPoolable {
     bool triggered = false;
     string PlayerName = "Player";
 
-    /// <summary>
-    /// The player catches the coin once: it flies to the coin counter.
-    /// </summary>
+    // The player catches the coin once: it flies to the coin counter.
     void OnTriggerEnter(Collider other) {
         if (!triggered && other.transform.root.name == PlayerName) {
             triggered = true;
