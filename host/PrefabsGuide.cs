@@ -37,24 +37,8 @@ public static partial class Prefabs
             });
         }
         Engine.RegisterPrefab("Guide/GliderTrigger", () => GliderPickup(null, Scenes.OnTrack(0, GuideGliderAt, 2)).gameObject);
-        Engine.RegisterPrefab("Guide/Flags", () =>
-        {
-            // Five flags (level 1's flag_num) down the middle, 30 m apart, named FlagN as FlagManager parses them.
-            GameObject flags = Build.Obj("Flags");
-            flags.AddComponent<FlagManager>();
-            for (int i = 1; i <= 5; i++)
-            {
-                BoxCollider gate = Build.Add<BoxCollider>("Flag" + i, flags.transform);
-                gate.isTrigger = true;
-                gate.size = new Vector3(8, 6, 1);
-                gate.transform.position = Scenes.OnTrack(0, GuideFlagsAt + 30 * (i - 1), 2);
-                gate.transform.rotation = Quaternion.Euler(Scenes.RaceSlope, 0, 0);
-                FlagTriggerer flag = gate.gameObject.AddComponent<FlagTriggerer>();
-                flag.circle = Build.Obj("circle", gate.transform).transform;
-                flag.circle.gameObject.AddComponent<MeshRenderer>();
-            }
-            return flags;
-        });
+        // Five flags (level 1's flag_num), as the race's row.
+        Engine.RegisterPrefab("Guide/Flags", () => Scenes.RaceFlags(GuideFlagsAt, 5));
         Engine.RegisterPrefab("Guide/UIGuides", () =>
         {
             // The hint card steps 7 and 8 lift and hide again: a picture with its collider.

@@ -12,17 +12,6 @@ public static partial class Prefabs
             Build.Fill(go.AddComponent<SpItem>());
             return go;
         });
-        // A rider card of the multiplayer list (MultiPlayerManager.AddAi).
-        Engine.RegisterPrefab("UI/CharItem", () =>
-        {
-            GameObject go = Build.Obj("CharItem");
-            go.AddComponent<UIButton>();
-            CharItemCtrl item = go.AddComponent<CharItemCtrl>();
-            item.bgSprite = Build.Add<UISprite>("bgSprite", go.transform);
-            item.fgSprite = Build.Add<UISprite>("fgSprite", go.transform);
-            item.nameLabel = Build.Label("nameLabel", go.transform);
-            return go;
-        });
         // The level card the selecting scene's SelectRacetrack.levelItemPrefab points at (not loaded
         // by the game by path): a tap centres it, Go plays it, three stars, a lock, the level number.
         Engine.RegisterPrefab("UI/LevelItem", () =>

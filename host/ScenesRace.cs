@@ -214,18 +214,20 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The row of flags down the middle, on their own root with its FlagManager.</summary>
-    static void RaceFlags()
+    /// <summary>A row of flags down the middle from d metres, 30 m apart, on their own root with its
+    /// FlagManager, named FlagN as FlagManager parses them (the race's row, and the tutorial's Guide/Flags).</summary>
+    public static GameObject RaceFlags(float d = RaceFlagsAt, int count = RaceFlagCount)
     {
         Transform flags = Build.Add<FlagManager>("Flags").transform;
-        for (int i = 1; i <= RaceFlagCount; i++)
+        for (int i = 1; i <= count; i++)
         {
-            BoxCollider gate = Box("Flag" + i, flags, "Default", OnTrack(0, RaceFlagsAt + RaceFlagGap * (i - 1), 2), Quaternion.Euler(RaceSlope, 0, 0), new Vector3(8, 6, 1));
+            BoxCollider gate = Box("Flag" + i, flags, "Default", OnTrack(0, d + RaceFlagGap * (i - 1), 2), Quaternion.Euler(RaceSlope, 0, 0), new Vector3(8, 6, 1));
             gate.isTrigger = true;
             FlagTriggerer flag = gate.gameObject.AddComponent<FlagTriggerer>();
             flag.circle = Build.Obj("circle", gate.transform).transform;
             flag.circle.gameObject.AddComponent<MeshRenderer>();
         }
+        return flags.gameObject;
     }
 
     /// <summary>The live rank on the top panel: the player's place among the AI riders (on levels that are

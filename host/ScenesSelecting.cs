@@ -99,10 +99,7 @@ public static partial class Scenes
     static ObjectivePopup SelectingObjectivePopup(Transform parent)
     {
         ObjectivePopup p = Build.Popup<ObjectivePopup>("ObjectivePopup", parent);
-        ObjectiveItem[] items = new ObjectiveItem[3];
-        for (int i = 0; i < 3; i++)
-            items[i] = Build.Fill(Build.Add<ObjectiveItem>("Item" + i, p.transform));
-        Build.Set(p, "items", items);
+        Build.Set(p, "items", Items(p.transform));
         Build.Set(p, "bestTimeOrRankLabel", Build.Label("Value", Build.Label("lblBestTimeOrRank", p.transform).transform));
         Build.Set(p, "goButton", Build.Button("BtnGo", p.transform));
         Prefabs.GuideTarget(p.transform.Find("BtnGo"), "GO");
