@@ -73,6 +73,11 @@ public static class Play
         return go.GetComponent<T>();
     }
 
+    public static string Text(string path)
+    {
+        return Get<UILabel>(path).text;
+    }
+
     public static bool Active(string path)
     {
         GameObject go = Shell.Find(path);

@@ -37,12 +37,11 @@ public class RaceTests
         return p;
     }
 
-    static float Speed(CharacterContainer p) { return p.charCtrl.rigidbody.velocity.magnitude; }
+    public static float Speed(CharacterContainer p) { return p.charCtrl.rigidbody.velocity.magnitude; }
     static float Heading(CharacterContainer p) { return Math3d.AngleAroundAxis(Vector3.forward, p.transform.forward, Vector3.up); }
-    static string Label(string path) { return Play.Get<UILabel>(path).text; }
     static UISprite Sprite(string path) { return Play.Get<UISprite>(path); }
     static float Energy { get { return Sprite("UI Root/TopPanel/sptEnergy").fillAmount; } }
-    static string Score { get { return Label("UI Root/TopPanel/lblScore"); } }
+    static string Score { get { return Play.Text("UI Root/TopPanel/lblScore"); } }
     static string Rating { get { return Sprite("UI Root/SkillLevelManager/sptSkillLevel").spriteName; } }
     static string PerfectOrPity { get { UISprite s = Sprite("UI Root/SkillLevelManager/sptPerfectOrPity"); return s.enabled ? s.spriteName : ""; } }
 
@@ -105,12 +104,12 @@ public class RaceTests
         Assert.Equal(start, p.transform.position, new Near(0.5f));   // nobody moves before "go"
         Assert.False(Play.Active("UI Root/TopPanel") || Play.Active("UI Root/InputUIContainer/NguiJoystick"));
         Play.Do("wait 0.2");
-        Assert.Equal("00:00", Label("UI Root/TopPanel/lblTime"));
+        Assert.Equal("00:00", Play.Text("UI Root/TopPanel/lblTime"));
         Assert.True(Play.Active("UI Root/InputUIContainer/NguiJoystick") && Play.Active("UI Root/TopPanel/BtnPause"));
         Play.Do("wait 1");
-        Assert.Equal("00:01", Label("UI Root/TopPanel/lblTime"));
+        Assert.Equal("00:01", Play.Text("UI Root/TopPanel/lblTime"));
         Play.Do("wait 2");
-        Assert.Equal("00:03", Label("UI Root/TopPanel/lblTime"));
+        Assert.Equal("00:03", Play.Text("UI Root/TopPanel/lblTime"));
     }
 
     [Fact]
@@ -290,14 +289,14 @@ public class RaceTests
         CharacterContainer p = Race();
         Play.Do("wait 1", "click UI Root/TopPanel/BtnPause");
         Vector3 at = p.transform.position;
-        string clock = Label("UI Root/TopPanel/lblTime");
+        string clock = Play.Text("UI Root/TopPanel/lblTime");
         Play.Do("wait 2");
         Assert.True(Time.timeScale == 0 && Play.Active(Pause + "resumeButton"));
         Assert.Equal(at, p.transform.position);
-        Assert.Equal(clock, Label("UI Root/TopPanel/lblTime"));
+        Assert.Equal(clock, Play.Text("UI Root/TopPanel/lblTime"));
         Play.Do("click " + Pause + "objectiveButton", "wait 0.5");
-        Assert.Equal("Get score > 2000", Label("UI Root/PopupPanel/GameObjectivePopup/Item1/content"));
-        Assert.Equal("Use Time < 110s", Label("UI Root/PopupPanel/GameObjectivePopup/Item2/content"));
+        Assert.Equal("Get score > 2000", Play.Text("UI Root/PopupPanel/GameObjectivePopup/Item1/content"));
+        Assert.Equal("Use Time < 110s", Play.Text("UI Root/PopupPanel/GameObjectivePopup/Item2/content"));
         Play.Do("key Escape", "wait 0.5");   // closes the objectives only
         Assert.True(!Play.Active("UI Root/PopupPanel/GameObjectivePopup") && Play.Active(Pause + "resumeButton"));
         Play.Do("click " + Pause + "musicButton", "click " + Pause + "soundButton", "click " + Pause + "stickOrTiltButton");
@@ -322,14 +321,14 @@ public class RaceTests
         Assert.Equal(1, Time.timeScale);
         Assert.Equal("3", Sprite("UI Root/sptCountdown").spriteName);
         Play.Do("wait 8.5");
-        Assert.Equal("00:02", Label("UI Root/TopPanel/lblTime"));
+        Assert.Equal("00:02", Play.Text("UI Root/TopPanel/lblTime"));
         Assert.True(Speed(p) > 5);   // the new race runs
         Play.Do("click UI Root/TopPanel/BtnPause", "click " + Pause + "mainMenuButton", "wait 1");
         Assert.Equal("SelectingScene", Application.loadedLevelName);
         Assert.Equal(1, Time.timeScale);
     }
 
-    static Vector3 OnTrack(float d) { return Scenes.OnTrack(0, d, 1); }
+    public static Vector3 OnTrack(float d) { return Scenes.OnTrack(0, d, 1); }
 
     /// <summary>Compares floats and vectors to within a tolerance.</summary>
     class Near : IEqualityComparer<float>, IEqualityComparer<Vector3>

@@ -12,15 +12,12 @@ public class ResultsTests
 {
     const string Pop = "UI Root/PopupPanel/ClearingPopup/";
 
-    static string Label(string path) { return Play.Get<UILabel>(path).text; }
-    static string Coins { get { return Label("UI Root/TopPanel/Coin/lblCoin"); } }
-    static float Speed(CharacterContainer p) { return p.charCtrl.rigidbody.velocity.magnitude; }
-    static Vector3 At(float d) { return Scenes.OnTrack(0, d, 1); }
+    static string Coins { get { return Play.Text("UI Root/TopPanel/Coin/lblCoin"); } }
 
     /// <summary>Rides on (0.1 s steps) until the player is past d metres down the track or has finished.</summary>
     static void Ride(CharacterContainer p, float d)
     {
-        while (p.transform.position.z < At(d).z && !p.IsFinished) Play.Do("wait 0.1");
+        while (p.transform.position.z < RaceTests.OnTrack(d).z && !p.IsFinished) Play.Do("wait 0.1");
     }
 
     /// <summary>Rides on until the player crosses the finish.</summary>
@@ -53,15 +50,15 @@ public class ResultsTests
         while (!p.charCtrl.shouldBoost && frames++ < 50) Play.Do("wait 0.02");
         float t0 = Time.time;
         Play.Do("wait 0.6");
-        Assert.True(p.charCtrl.shouldBoost && Speed(p) > 26, "boosted: " + Speed(p));
+        Assert.True(p.charCtrl.shouldBoost && RaceTests.Speed(p) > 26, "boosted: " + RaceTests.Speed(p));
         while (p.charCtrl.shouldBoost) Play.Do("wait 0.02");
         Assert.Equal(1, Time.time - t0, 1);
         // Carried back up at once, the rider passes the booster again while it is locked: no boost.
-        p.transform.position = At(Scenes.RaceBoosterAt - 15);
+        p.transform.position = RaceTests.OnTrack(Scenes.RaceBoosterAt - 15);
         for (int i = 0; i < 100; i++, Play.Do("wait 0.02")) Assert.False(p.charCtrl.shouldBoost);
-        Assert.True(p.transform.position.z > At(Scenes.RaceBoosterAt + 5).z);
+        Assert.True(p.transform.position.z > RaceTests.OnTrack(Scenes.RaceBoosterAt + 5).z);
         Play.Do("wait " + (t0 + 6.1f - Time.time).ToString(System.Globalization.CultureInfo.InvariantCulture));
-        p.transform.position = At(Scenes.RaceBoosterAt - 15);   // once the lock is over, it boosts again
+        p.transform.position = RaceTests.OnTrack(Scenes.RaceBoosterAt - 15);   // once the lock is over, it boosts again
         Ride(p, Scenes.RaceBoosterAt + 2);
         Assert.True(p.charCtrl.shouldBoost);
 
@@ -82,7 +79,7 @@ public class ResultsTests
             Play.Do("wait 0.02");
             if (MainSceneContainer.Instance.PlayerFlagNum == flags) continue;
             flags++;
-            seen.Add(Label("UI Root/TopPanel/lblScore") + " " + energy + " " + Play.Get<UISprite>("UI Root/SkillLevelManager/sptSkillLevel").spriteName);
+            seen.Add(Play.Text("UI Root/TopPanel/lblScore") + " " + energy + " " + Play.Get<UISprite>("UI Root/SkillLevelManager/sptSkillLevel").spriteName);
         }
         // 100, then 50 more for each flag of the streak; the last of the row, with the whole row behind it, is a master's (+50).
         Assert.Equal(new[] { "100 0 SkillLevel_GateTalent", "250 0.25 SkillLevel_GateTalent", "450 0.5 SkillLevel_GateTalent",
@@ -118,7 +115,7 @@ public class ResultsTests
         Transform first = Shell.Find(group + "0").transform, second = Shell.Find(group + "1").transform;
         Assert.Equal(5, first.Cast<Transform>().Count(c => c.gameObject.activeSelf));
         Assert.Equal(0, second.childCount);
-        Assert.True((first.Find("Coin000").position - At(Scenes.RaceCoinsAt)).magnitude < 0.1f);   // from Coin/GameScene_Britain_CoinPositions
+        Assert.True((first.Find("Coin000").position - RaceTests.OnTrack(Scenes.RaceCoinsAt)).magnitude < 0.1f);   // from Coin/GameScene_Britain_CoinPositions
         Ride(p, Scenes.RaceCoinsAt - 5);
         Assert.Equal("10", Coins);   // the snowflake's
         Ride(p, Scenes.RaceCoinsAt + 55);
@@ -139,12 +136,12 @@ public class ResultsTests
         CharacterContainer p = RaceTests.Race(4);
         Ride(p, Scenes.RaceCoinsAt + 50);   // past the first coin group, short of its end
         Play.Do("wait 0.5");
-        string once = MainSceneContainer.Instance.PlayerFlagNum + " " + Label("UI Root/TopPanel/lblScore") + " " + Coins;
+        string once = MainSceneContainer.Instance.PlayerFlagNum + " " + Play.Text("UI Root/TopPanel/lblScore") + " " + Coins;
         Assert.Equal("10 3300 15", once);
-        p.transform.position = At(Scenes.RaceFlagsAt - 20);   // carried back up above the flags
+        p.transform.position = RaceTests.OnTrack(Scenes.RaceFlagsAt - 20);   // carried back up above the flags
         Ride(p, Scenes.RaceCoinsAt + 50);
         Play.Do("wait 0.5");
-        Assert.Equal(once, MainSceneContainer.Instance.PlayerFlagNum + " " + Label("UI Root/TopPanel/lblScore") + " " + Coins);
+        Assert.Equal(once, MainSceneContainer.Instance.PlayerFlagNum + " " + Play.Text("UI Root/TopPanel/lblScore") + " " + Coins);
     }
 
     [Fact]
@@ -167,15 +164,15 @@ public class ResultsTests
             Assert.InRange(ai.transform.position.x, -5, 5);
             Assert.True(ai.aiNavi.currTargetPointIdx >= 9);
         }
-        Assert.Equal("1", Label("UI Root/TopPanel/Rank/lblRank"));
-        Assert.Equal("/4  Rank", Label("UI Root/TopPanel/Rank/lblRankBase"));
+        Assert.Equal("1", Play.Text("UI Root/TopPanel/Rank/lblRank"));
+        Assert.Equal("/4  Rank", Play.Text("UI Root/TopPanel/Rank/lblRankBase"));
     }
 
     [Fact]
     public void AtTheFinishTheClockAndPauseStopAndTwoSecondsLaterTheResultsSaveAndNextStartsTheNextLevel()
     {
         CharacterContainer p = RaceTests.Race(1);
-        Assert.Equal("1 /1  Rank", Label("UI Root/TopPanel/Rank/lblRank") + " " + Label("UI Root/TopPanel/Rank/lblRankBase"));   // no AIs
+        Assert.Equal("1 /1  Rank", Play.Text("UI Root/TopPanel/Rank/lblRank") + " " + Play.Text("UI Root/TopPanel/Rank/lblRankBase"));   // no AIs
         ToFinish(p);
         Assert.Contains(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "gameFinishedMusic" && s.isPlaying);
         Assert.Equal(1, MainSceneContainer.Instance.PlayerRank);
@@ -193,8 +190,8 @@ public class ResultsTests
         ClearingSystem cs = MainSceneContainer.Instance.clearingSystem;
         Assert.Equal(3, StarsShown());
         Assert.Equal(new[] { true, true, true }, Ticks());
-        Assert.Equal("555", Label(Pop + "lblCoin"));
-        Assert.Equal("3300 Best Time: " + cs.TimeUsed, Label(Pop + "lblBestScore") + " " + Label(Pop + "lblBestTimeOrRank") + " " + Label(Pop + "lblBestTimeOrRank/lblBest"));
+        Assert.Equal("555", Play.Text(Pop + "lblCoin"));
+        Assert.Equal("3300 Best Time: " + cs.TimeUsed, Play.Text(Pop + "lblBestScore") + " " + Play.Text(Pop + "lblBestTimeOrRank") + " " + Play.Text(Pop + "lblBestTimeOrRank/lblBest"));
         PlayerData saved = Saved();
         Assert.Equal(2000 + 555, saved.coin);
         Assert.Equal(2, saved.highestLevelId);
@@ -220,8 +217,8 @@ public class ResultsTests
         Assert.True(cs.StarNum == 1 && cs.TimeUsed > 100 && cs.Coin == 280 + 330);
         Assert.Equal(1, StarsShown());
         Assert.Equal(new[] { true, false, false }, Ticks());
-        Assert.Equal("635", Label(Pop + "lblCoin"));
-        Assert.Equal("5000 90", Label(Pop + "lblBestScore") + " " + Label(Pop + "lblBestTimeOrRank/lblBest"));
+        Assert.Equal("635", Play.Text(Pop + "lblCoin"));
+        Assert.Equal("5000 90", Play.Text(Pop + "lblBestScore") + " " + Play.Text(Pop + "lblBestTimeOrRank/lblBest"));
         Assert.False(Play.Get<UISprite>(Pop + "lblBestScore/sptNew").enabled || Play.Active(Pop + "nextButton"));
         LevelPerform kept = Saved().levelPerforms[8];
         Assert.True(kept.Score == 5000 && kept.Time == 90 && kept.StarNum == 2);
@@ -240,18 +237,18 @@ public class ResultsTests
         // Level 2: the AIs (18-20 m/s) finish behind the player; rank 1 <= 2, 3300 >= 1000: three stars.
         ClearingSystem cs = Results(RaceTests.Enter(2));
         Assert.True(cs.Rank == 1 && cs.StarNum == 3 && cs.Coin == 300 + 330);
-        Assert.Equal("Best Rank: 1", Label(Pop + "lblBestTimeOrRank") + " " + Label(Pop + "lblBestTimeOrRank/lblBest"));
+        Assert.Equal("Best Rank: 1", Play.Text(Pop + "lblBestTimeOrRank") + " " + Play.Text(Pop + "lblBestTimeOrRank/lblBest"));
         Play.Do("wait 30");
         Assert.True(Enumerable.Range(0, 3).All(i => Play.Get<CharacterContainer>("AiPlayer" + i).IsFinished));
 
         // Level 9: the AIs (25-27 m/s) cross first: rank 4 > 1, and 3300 < 4000: one star, 40% of 800 + 330.
         CharacterContainer p = RaceTests.Race(9);
         Play.Do("wait 75");
-        Assert.Equal("4", Label("UI Root/TopPanel/Rank/lblRank"));
+        Assert.Equal("4", Play.Text("UI Root/TopPanel/Rank/lblRank"));
         cs = Results(p);
         Assert.True(cs.Rank == 4 && cs.StarNum == 1 && cs.Coin == 320 + 330);
         Assert.Equal(new[] { true, false, false }, Ticks());
-        Assert.Equal("675", Label(Pop + "lblCoin"));
+        Assert.Equal("675", Play.Text(Pop + "lblCoin"));
         Play.Do("click " + Pop + "backButton", "wait 1");
         Assert.Equal("SelectingScene", Application.loadedLevelName);
     }
@@ -262,13 +259,13 @@ public class ResultsTests
         // Level 3: ten flags >= 10, 3300 >= 1500: three stars, 400 + 330.
         ClearingSystem cs = Results(RaceTests.Enter(3));
         Assert.True(cs.FlagNum == 10 && cs.StarNum == 3 && cs.Coin == 400 + 330);
-        Assert.Equal("Get Flags >= 10", Label(Pop + "Item2/content"));
+        Assert.Equal("Get Flags >= 10", Play.Text(Pop + "Item2/content"));
         Assert.Equal(new[] { true, true, true }, Ticks());
         // Level 6: ten flags < 15, 3300 >= 1000: two stars, 70% of 600 + 330.
         cs = Results(RaceTests.Enter(6));
         Assert.True(cs.FlagNum == 10 && cs.StarNum == 2 && cs.Coin == 420 + 330);
         Assert.Equal(new[] { true, true, false }, Ticks());
         Assert.Equal(2, StarsShown());
-        Assert.Equal("775", Label(Pop + "lblCoin"));
+        Assert.Equal("775", Play.Text(Pop + "lblCoin"));
     }
 }

@@ -24,7 +24,6 @@ public class SelectingTests
     }
 
 
-    static string Text(string path) { return Play.Get<UILabel>(path).text; }
 
     /// <summary>The save as it would be read back on the next start.</summary>
     static PlayerData Reload(string folder) { Play.Start(folder); return Play.Player; }
@@ -36,7 +35,7 @@ public class SelectingTests
         Assert.True(Play.Active(Top + "BtnWarehouse/Bubble"));   // 2000 coins buy the board Forest (1500)
         Enter(p => p.coin = 1000);
         Assert.False(Play.Active(Top + "BtnWarehouse/Bubble"));
-        Assert.Equal("1000", Text(Top + "BtnCoin/lblCoin"));
+        Assert.Equal("1000", Play.Text(Top + "BtnCoin/lblCoin"));
     }
 
     [Fact]
@@ -45,7 +44,7 @@ public class SelectingTests
         Enter(shop: true);
         Play.Do("wait 1");
         Assert.True(Play.Active(Pop + "WarehousePopup/CharPanel"));
-        Assert.Equal("Forest", Text(Char + "lblBoardName"));   // the affordable item the bubble points at
+        Assert.Equal("Forest", Play.Text(Char + "lblBoardName"));   // the affordable item the bubble points at
         Play.Do("click " + Top + "BtnBack", "wait 1");
         Assert.Equal("MainMenuScene", Application.loadedLevelName);
         Assert.False(SceneManager.ShowShopImmedietlyInSelecting);
@@ -72,20 +71,20 @@ public class SelectingTests
     {
         Enter(p => { p.coin = 0; p.characters[2].OwnedByPlayer = true; });
         Play.Do("click " + Top + "BtnWarehouse", "wait 1");
-        Assert.Equal("Jack", Text(Char + "lblCharName"));
-        Assert.Equal("Just ride.", Text(Char + "lblMotto"));
+        Assert.Equal("Jack", Play.Text(Char + "lblCharName"));
+        Assert.Equal("Just ride.", Play.Text(Char + "lblMotto"));
         Assert.True(Play.Active("Player/Jack") && Play.Active(Char + "BtnUpgrade") && !Play.Active(Char + "BtnBuy") && !Play.Active(Char + "BtnCharLeft"));
         Assert.Equal(0.2f, Play.Get<UISlider>(Char + "Attrs/Speed").value, 3);   // speed 20 on 10..60
         Assert.Equal(0.4f, Play.Get<UISlider>(Char + "Attrs/SpeedLimit").value, 3);
         Play.Do("click " + Char + "BtnCharRight");
-        Assert.Equal("Lily", Text(Char + "lblCharName"));
+        Assert.Equal("Lily", Play.Text(Char + "lblCharName"));
         Assert.True(Play.Active("Player/Lily") && !Play.Active("Player/Jack") && Play.Active(Char + "Lock") && Play.Active(Char + "BtnBuy"));
-        Assert.Equal("3000", Text(Char + "BtnBuy/lblPrice"));
+        Assert.Equal("3000", Play.Text(Char + "BtnBuy/lblPrice"));
         Play.Do("click " + Char + "BtnCharRight");
-        Assert.Equal("Max", Text(Char + "lblCharName"));
+        Assert.Equal("Max", Play.Text(Char + "lblCharName"));
         Assert.False(Play.Active(Char + "BtnBuy"));
         Play.Do("click " + Char + "TabBoard", "click " + Char + "BtnBoardRight");
-        Assert.Equal("Forest", Text(Char + "lblBoardName"));
+        Assert.Equal("Forest", Play.Text(Char + "lblBoardName"));
         Assert.True(Play.Active("Player/Forest") && Play.Active(Char + "BtnBuy") && !Play.Active(Char + "Attrs/SpeedLimit"));
         Play.Do("click " + Top + "BtnBack", "wait 1", "click " + Top + "BtnBack", "wait 1");
         Assert.Equal("MainMenuScene", Application.loadedLevelName);
@@ -99,7 +98,7 @@ public class SelectingTests
         string folder = Enter();
         Play.Do("click " + Top + "BtnWarehouse", "wait 1");   // opens on Forest, the affordable board
         Play.Do("click " + Char + "BtnBuy", "wait 1");
-        Assert.Equal("500", Text(Top + "BtnCoin/lblCoin"));
+        Assert.Equal("500", Play.Text(Top + "BtnCoin/lblCoin"));
         Assert.False(Play.Active(Char + "BtnBuy") || Play.Active(Char + "Lock"));
         Play.Do("click " + Char + "TabChar", "click " + Char + "BtnCharRight", "click " + Char + "BtnBuy", "wait 1");
         Assert.True(Play.Active(Pop + "ShopPopup/CoinItemGrid/CoinItem0"));   // Lily costs 3000
@@ -114,13 +113,13 @@ public class SelectingTests
     {
         string folder = Enter(p => p.coin = 1200);
         Play.Do("click " + Top + "BtnWarehouse", "wait 1", "click " + Char + "BtnUpgrade");
-        Assert.Equal("Finish", Text(Char + "BtnUpgrade/Label"));
+        Assert.Equal("Finish", Play.Text(Char + "BtnUpgrade/Label"));
         Assert.True(Play.Active(Char + "Attrs/BtnSpeedUp") && !Play.Active(Char + "BtnCharRight") && !Play.Active(Char + "lblCharName"));
         Play.Do("click " + Char + "Attrs/BtnSpeedUp", "click " + Char + "Attrs/BtnSpeedUp", "click " + Char + "Attrs/BtnSpeedUp", "wait 1");
-        Assert.Equal("22", Text(Char + "Attrs/lblSpeed"));    // the third step is short of coins
+        Assert.Equal("22", Play.Text(Char + "Attrs/lblSpeed"));    // the third step is short of coins
         Assert.True(Play.Active(Pop + "ShopPopup"));
         Play.Do("click " + Top + "BtnBack", "wait 1", "click " + Char + "BtnUpgrade");
-        Assert.Equal("Upgrade", Text(Char + "BtnUpgrade/Label"));
+        Assert.Equal("Upgrade", Play.Text(Char + "BtnUpgrade/Label"));
         PlayerData saved = Reload(folder);
         Assert.Equal(200, saved.coin);
         Assert.Equal(21.0, saved.characters[0].AjustedAttr.maxForwardSpeed, 3);
@@ -132,8 +131,8 @@ public class SelectingTests
         string folder = Enter(p => p.characters[0].AjustedAttr.maxForwardSpeed = 29.5);   // limit 30: one step left
         Play.Do("click " + Top + "BtnWarehouse", "wait 1", "click " + Char + "TabChar", "click " + Char + "BtnUpgrade");
         Play.Do("click " + Char + "Attrs/BtnSpeedUp", "click " + Char + "Attrs/BtnSpeedUp", "wait 1");
-        Assert.Equal("40", Text(Char + "Attrs/lblSpeed"));
-        Assert.Equal("1500", Text(Top + "BtnCoin/lblCoin"));
+        Assert.Equal("40", Play.Text(Char + "Attrs/lblSpeed"));
+        Assert.Equal("1500", Play.Text(Top + "BtnCoin/lblCoin"));
         Play.Do("click " + Char + "TabBoard");
         Assert.Equal(30.0, Reload(folder).characters[0].AjustedAttr.maxForwardSpeed, 3);
     }
@@ -143,7 +142,7 @@ public class SelectingTests
     {
         string folder = Enter(p => { p.highestLevelId = 3; p.levelPerforms[1].StarNum = 3; p.levelPerforms[2].StarNum = 1; p.selectedCharIdx = 0; });
         Assert.Equal(10, Shell.Find(Grid.TrimEnd('/')).transform.childCount);
-        Assert.Equal("1", Text(Grid + "LevelItem1/levelIdLabel"));
+        Assert.Equal("1", Play.Text(Grid + "LevelItem1/levelIdLabel"));
         Assert.True(Play.Active(Grid + "LevelItem1/Star2") && Play.Active(Grid + "LevelItem2/Star0") && !Play.Active(Grid + "LevelItem2/Star1"));
         Assert.True(!Play.Active(Grid + "LevelItem3/Lock") && Play.Active(Grid + "LevelItem4/Lock"));
         Assert.Equal("LevelItem3", Play.Get<CenterLevelItem>(Grid.TrimEnd('/')).centeredObject.name);   // the highest unlocked
@@ -151,8 +150,8 @@ public class SelectingTests
         Assert.False(Play.Active(Pop + "ObjectivePopup"));   // not centred, then locked
         Play.Do("click " + Grid + "LevelItem2", "click " + Grid + "LevelItem2/BtnGo", "wait 1");
         Assert.Equal(Vector3.zero, Shell.Find(Grid + "LevelItem2").transform.position - Shell.Find("UI Root/RacePanel/ScrollView").transform.position);
-        Assert.Equal("Level 2", Text(Pop + "ObjectivePopup/titleLabel"));
-        Assert.Equal("Best Rank:", Text(Pop + "ObjectivePopup/lblBestTimeOrRank"));
+        Assert.Equal("Level 2", Play.Text(Pop + "ObjectivePopup/titleLabel"));
+        Assert.Equal("Best Rank:", Play.Text(Pop + "ObjectivePopup/lblBestTimeOrRank"));
         Play.Do("click " + Pop + "ObjectivePopup/BtnGo", "wait 1");
         Assert.Equal("GameScene_Switzerland", Application.loadedLevelName);
         Assert.Equal(2, CommonContainer.Scene.SelectedLevel.level_id);
@@ -164,7 +163,7 @@ public class SelectingTests
     {
         string folder = Enter();
         Play.Do("click " + Top + "BtnSp", "wait 1");
-        Assert.Equal("5", Text(Pop + "BuySpPopup/spItemGrid/SpItem1/spNumLabel"));
+        Assert.Equal("5", Play.Text(Pop + "BuySpPopup/spItemGrid/SpItem1/spNumLabel"));
         Play.Do("click " + Pop + "BuySpPopup/spItemGrid/SpItem1", "click " + Pop + "BuySpPopup/spItemGrid/SpItem0", "wait 1");
         Assert.True(Play.Active(Pop + "ShopPopup"));   // 2000 - 2000 leaves nothing for the 500 pack
         PlayerData saved = Reload(folder);
@@ -178,8 +177,8 @@ public class SelectingTests
         Enter();
         EventManager.Instance.Raise(new UINotificaionArgs { NMessageType = NMessageType.AskForOk, Title = "Warning", Information = "Read me" });
         Play.Do("wait 1");
-        Assert.Equal("Warning", Text(Pop + "MessageBoxPopup/lblTitle"));
-        Assert.Equal("Read me", Text(Pop + "MessageBoxPopup/lblInfo"));
+        Assert.Equal("Warning", Play.Text(Pop + "MessageBoxPopup/lblTitle"));
+        Assert.Equal("Read me", Play.Text(Pop + "MessageBoxPopup/lblInfo"));
         Play.Do("click " + Pop + "MessageBoxPopup/BtnOk", "wait 1");
         Assert.False(Play.Active(Pop + "MessageBoxPopup"));
     }
@@ -189,7 +188,7 @@ public class SelectingTests
     {
         Enter(p => { p.coin = 0; p.boards[2].OwnedByPlayer = true; });
         Play.Do("click " + Top + "BtnWarehouse", "wait 1", "click " + Char + "TabBoard", "click " + Char + "BtnBoardRight", "click " + Char + "BtnBoardRight");
-        Assert.Equal("Flame", Text(Char + "lblBoardName"));
+        Assert.Equal("Flame", Play.Text(Char + "lblBoardName"));
         Play.Do("key Escape", "wait 1");
         Assert.False(Play.Active(Pop + "WarehousePopup"));
         Assert.Equal("SelectingScene", Application.loadedLevelName);
