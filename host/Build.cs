@@ -40,12 +40,16 @@ public static class Build
         return button;
     }
 
-    /// <summary>A popup as the scene holds it: inactive, with a "Dimmer" child and a UIPlayTween whose
+    /// <summary>A popup as the scene holds it: inactive, on a panel above the menus and below the top panel,
+    /// with a "Dimmer" child whose collider takes the touches behind it, and a UIPlayTween whose
     /// group 0 scales it in and group 1 scales it out.</summary>
     public static T Popup<T>(string name, Transform parent) where T : PopupBase
     {
         GameObject go = Obj(name, parent);
-        Obj("Dimmer", go.transform).SetActive(false);
+        go.AddComponent<UIPanel>().depth = 50;
+        GameObject dimmer = Obj("Dimmer", go.transform);
+        dimmer.AddComponent<BoxCollider>().isTrigger = true;
+        dimmer.SetActive(false);
         TweenScale show = go.AddComponent<TweenScale>();
         show.from = Vector3.zero; show.to = Vector3.one; show.duration = 0.2f; show.tweenGroup = 0; show.enabled = false;
         TweenScale hide = go.AddComponent<TweenScale>();

@@ -60,6 +60,7 @@ public static partial class Prefabs
             GuideManager guide = Build.Add<GuideManager>("GuideManager");
             guide.gameObject.AddComponent<UIPanel>().depth = 500;
             guide.dimmer = Build.Add<UISprite>("Dimmer", guide.transform);
+            guide.dimmer.gameObject.AddComponent<BoxCollider>().isTrigger = true;
             guide.guideSprite = Build.Add<UISprite>("GuideSprite", guide.transform);
             guide.pointer = Build.Add<UISprite>("Pointer", guide.transform);
             guide.guideInfo = Build.Label("GuideInfo", guide.transform);

@@ -13,8 +13,9 @@ public static class Program
         while ((line = input.ReadLine()) != null)
         {
             if (!Shell.Execute(line, Console.Out))
-                break;
+                return 0;
         }
+        Shell.Execute("quit", Console.Out); // the end of input closes the app, as quit does
         return 0;
     }
 }

@@ -46,6 +46,7 @@ public static partial class Scenes
         // The character panel shows inside the warehouse popup; SelectCharacter reads its widgets.
         Transform cp = Build.Add<UIPanel>("CharPanel", warehouse.transform).transform;
         ssc.charPanel = sc.charPanel = cp.GetComponent<UIPanel>();
+        ssc.charPanel.depth = 51;   // over the warehouse's dimmer
         sc.charLeftButton = Build.Button("BtnCharLeft", cp);
         sc.charRightButton = Build.Button("BtnCharRight", cp);
         Prefabs.GuideTarget(sc.charRightButton.transform, ">");

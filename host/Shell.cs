@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-// The host's typed commands: wait, click, press, release, key, stick, type, show, quit.
+// The host's typed commands: wait, click, press, release, drag, key, stick, tilt, type, show, leave, return, quit.
 public static class Shell
 {
     static bool registered;
@@ -35,9 +35,11 @@ public static class Shell
                 Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
                 break;
             case "click":
-                Send(arg, "OnPress", true);
-                Send(arg, "OnPress", false);
-                Send(arg, "OnClick", null);
+                if (Send(arg, "OnPress", true))
+                {
+                    Send(arg, "OnPress", false);
+                    Send(arg, "OnClick", null);
+                }
                 Engine.Step();
                 break;
             case "press":
@@ -46,6 +48,16 @@ public static class Shell
                 break;
             case "release":
                 Send(arg, "OnPress", false);
+                Engine.Step();
+                break;
+            case "drag":
+                string[] d = arg.Split(' ');
+                string target = string.Join(" ", d, 0, d.Length - 2);
+                if (Send(target, "OnPress", true))
+                {
+                    Send(target, "OnDrag", new Vector2(float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture)));
+                    Send(target, "OnPress", false);
+                }
                 Engine.Step();
                 break;
             case "key":
@@ -61,6 +73,11 @@ public static class Shell
                     stick.SetAxis(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
                 Engine.Step();
                 break;
+            case "tilt":
+                float[] a = Array.ConvertAll(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries), w => float.Parse(w, CultureInfo.InvariantCulture));
+                Input.SetAcceleration(new Vector3(a[0], a[1], a[2]));
+                Engine.Step();
+                break;
             case "type":
                 int eq = arg.IndexOf(" =");
                 UIInput input = eq < 0 || Find(arg.Substring(0, eq)) == null ? null : Find(arg.Substring(0, eq)).GetComponent<UIInput>();
@@ -73,7 +90,19 @@ public static class Shell
             case "show":
                 Show(arg, output);
                 break;
+            case "leave":
+                // The player switches away: focus lost, then paused, as the engine sends them.
+                Engine.Broadcast("OnApplicationFocus", true, false);
+                Engine.Broadcast("OnApplicationPause", true, true);
+                break;
+            case "return":
+                Engine.Broadcast("OnApplicationPause", true, false);
+                Engine.Broadcast("OnApplicationFocus", true, true);
+                Engine.Step();
+                break;
             case "quit":
+                // Closing the app leaves it first, as a phone does.
+                Execute("leave", output);
                 return false;
             default:
                 output.WriteLine("unknown command: " + words[0]);
@@ -99,18 +128,45 @@ public static class Shell
         return null;
     }
 
-    static void Send(string path, string message, object value)
+    /// <summary>Sends a touch message to the object at path; false when no touch reaches it.</summary>
+    static bool Send(string path, string message, object value)
     {
         GameObject go = Find(path);
         if (go == null || !go.activeInHierarchy)
         {
             Console.WriteLine("no active object at " + path);
-            return;
+            return false;
+        }
+        if (Covered(go))
+        {
+            Console.WriteLine("a dimmer takes the touch on " + path);
+            return false;
         }
         if (value == null)
             go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
         else
             go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+        return true;
+    }
+
+    /// <summary>Whether an active dimmer is drawn above the object, as NGUI orders them (panel depth, then
+    /// widget depth), so that it takes the touch.</summary>
+    static bool Covered(GameObject go)
+    {
+        foreach (Collider c in UnityEngine.Object.FindObjectsOfType(typeof(Collider)))
+        {
+            UIWidget widget = c.GetComponent<UIWidget>();
+            if (c.name == "Dimmer" && (widget == null || widget.enabled) && Depth(c.gameObject).CompareTo(Depth(go)) > 0)
+                return true;
+        }
+        return false;
+    }
+
+    static (int, int) Depth(GameObject go)
+    {
+        UIPanel panel = NGUITools.FindInParents<UIPanel>(go);
+        UIWidget widget = go.GetComponent<UIWidget>();
+        return (panel == null ? 0 : panel.depth, widget == null ? 0 : widget.depth);
     }
 
     static void Show(string path, TextWriter output)

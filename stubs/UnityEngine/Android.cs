@@ -1,5 +1,6 @@
 // Stand-in for the Android device: AndroidJavaClass/AndroidJavaObject are a stand-in activity. Billing never answers (calls are taken, no purchase
-// ever completes), ads are never ready, analytics/notifications/rating/sharing/more-games do nothing, server time is this machine's clock.
+// ever completes), ads are never ready, notifications set or cancelled are logged, analytics/rating/sharing/more-games do nothing, server time
+// is this machine's clock.
 // Also WWW/AssetBundle (bundles read from the APK): plain state, no bundle is ever there.
 using System;
 
@@ -11,7 +12,10 @@ namespace UnityEngine
 
         public AndroidJavaObject(string className, params object[] args) { }
 
-        public void Call(string methodName, params object[] args) { }
+        public void Call(string methodName, params object[] args)
+        {
+            if (methodName.EndsWith("Notification")) Debug.Log("device: " + methodName + "(" + string.Join(", ", args) + ")");
+        }
         public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName); }

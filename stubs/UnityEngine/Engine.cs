@@ -209,7 +209,7 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void Broadcast(string name, bool hasArg = false, object arg = null)
+        public static void Broadcast(string name, bool hasArg = false, object arg = null)
         {
             foreach (Component c in comps.ToArray())
                 if (!c.destroyed && c.go.activeInHierarchy) Call(c, name, hasArg, arg);

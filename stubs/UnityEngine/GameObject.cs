@@ -133,6 +133,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { Send(methodName, false, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { Send(methodName, true, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, false, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, true, value, options); }
 
         void Send(string m, bool hasArg, object value, SendMessageOptions options)

@@ -67,7 +67,8 @@ public class MainMenuTests
         Enter();
         string o = Pop + "OptionsPopup/";
         Play.Do("click " + Menu + "optionsButton", "wait 0.3", "click " + o + "musicButton", "click " + o + "soundButton",
-            "click " + o + "stickOrTiltButton", "click " + o + "notificationButton");
+            "click " + o + "stickOrTiltButton", "click " + o + "notificationButton", "click " + Menu + "singlePlayerButton", "wait 1");
+        Assert.Equal("MainMenuScene", Application.loadedLevelName);   // the popup's dimmer takes the tap on PLAY
         SettingData saved = Saved<SettingData>(SettingData.prefsKey);
         Assert.False(saved.musicOn || saved.soundOn || saved.isStick || saved.notification);
         Assert.False(Music.isPlaying);

@@ -55,12 +55,14 @@ public static class Play
         Assert.Equal("MainMenuScene", Application.loadedLevelName);
     }
 
-    /// <summary>From the start to the main menu with a save whose tutorial is over, as a returning player has.</summary>
+    /// <summary>From the start to the main menu with a save whose tutorial is over and whose daily bonus is
+    /// taken today, as a returning player has.</summary>
     public static string ReturningPlayer()
     {
         string folder = Start();
         Settings.isTutorialOver = true;
         Settings.isInGameTutorialOver = true;
+        Player.lastDailyBonusTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         GameData.Instance.Save();
         ToMainMenu(folder);
         return folder;

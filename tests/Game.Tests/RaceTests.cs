@@ -157,6 +157,18 @@ public class RaceTests
     }
 
     [Fact]
+    public void WithTiltChosenTiltingTurnsTheRiderUntilTheWrongWaySignShows()
+    {
+        CharacterContainer p = Race();
+        Play.Do("click UI Root/TopPanel/BtnPause", "click " + Pause + "stickOrTiltButton", "click " + Pause + "resumeButton", "wait 1");
+        Play.Do("tilt 0 1 0", "wait 1");
+        Assert.True(Heading(p) < -10, "left turn: " + Heading(p));
+        for (int i = 0; i < 400 && !Play.Active("UI Root/wrongway"); i++)   // turning on, round and up the slope
+            Play.Do("wait 0.02");
+        Assert.True(Play.Active("UI Root/wrongway") && p.charCtrl.isWrongWay && Mathf.Abs(Heading(p)) > 90);
+    }
+
+    [Fact]
     public void JumpButtonLiftsTheRiderAndAStuntScoresOnACleanLanding()
     {
         CharacterContainer p = Race();

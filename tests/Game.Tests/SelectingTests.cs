@@ -93,6 +93,32 @@ public class SelectingTests
     }
 
     [Fact]
+    public void LeavingTheAppSavesAChoiceKeptInMemoryAndSetsTheNotificationsUntilReturn()
+    {
+        string folder = Enter(p => { p.coin = 0; p.characters[2].OwnedByPlayer = true; });
+        Assert.Contains("device: internalSetNotification(1", Play.Do("leave"));
+        Assert.Contains("device: internalCancelNotification(0)", Play.Do("return"));
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1", "click " + Char + "BtnCharRight", "click " + Char + "BtnCharRight");
+        Play.Do("click " + Top + "BtnBack", "wait 1", "click " + Top + "BtnBack", "wait 1");
+        Play.Settings.notification = false;
+        Assert.DoesNotContain("device:", Play.Do("quit"));
+        Assert.Equal(2, Reload(folder).selectedCharIdx);   // Max
+    }
+
+    [Fact]
+    public void DraggingOnTheModelAreaTurnsTheRider()
+    {
+        Enter(p => p.coin = 0);
+        Play.Do("click " + Top + "BtnWarehouse", "wait 1");
+        Transform jack = Shell.Find("Player/Jack").transform;
+        Vector3 before = jack.forward;
+        Play.Do("drag " + Char + "lblCharName 100 0");
+        Assert.Equal(before, jack.forward);
+        Play.Do("drag " + Char + "SwipeArea 100 0");
+        Assert.Equal(-57.3f, Math3d.AngleAroundAxis(before, jack.forward, Vector3.up), 1);   // -100 * 0.01 radians
+    }
+
+    [Fact]
     public void BuyingTakesThePriceAndOwnsTheItemOrOpensTheCoinShop()
     {
         string folder = Enter();

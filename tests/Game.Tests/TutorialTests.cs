@@ -55,6 +55,8 @@ public class TutorialTests
         Assert.True(Play.Active("UI Root/MainPanel/singlePlayerButton/singlePlayerButton/Label/Label/Pointer(Clone)"));
         Play.Do("key Escape", "wait 1");   // inert while the in-game tutorial is not over; no back button shown
         Assert.True(Application.loadedLevelName == "MainMenuScene" && !Play.Active("UI Root/TopPanel/BtnBack"));
+        Play.Do("click UI Root/MainPanel/shopButton", "wait 1");   // the dimmer takes a tap beside the lifted button
+        Assert.True(Application.loadedLevelName == "MainMenuScene" && Time.timeScale == 0);
 
         // The tap moves on and saves the progress; the next step, of the selecting scene, waits through the loading scene.
         Play.Do("click UI Root/MainPanel/singlePlayerButton/singlePlayerButton");
@@ -129,6 +131,7 @@ public class TutorialTests
         // A player back from level 1's tutorial run: no guide in the main menu; the selecting scene resumes at index 9.
         string folder = Play.Start();
         Play.Settings.isInGameTutorialOver = true;
+        Play.Player.lastDailyBonusTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         GameData.Instance.Save();
         NewStart(folder);
         Assert.Null(Shell.Find("GuideManager"));
