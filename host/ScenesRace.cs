@@ -4,11 +4,13 @@ using UnityEngine;
 // The track is a blank placeholder: a long straight slope of boxes on layer Racetrack (5 degrees down
 // along +Z) with a ramp tagged "Feitai" just before a drop of 100 m (air for long stunts), ground on
 // layer Mountain below, a glider pickup, the race points and the finish trigger across the bottom;
-// past the tutorial's stretch: a booster, a row of flags, a snowflake and three groups of track coins.
+// a wrong-way zone below the drop; past the tutorial's stretch: a booster, a row of flags, a snowflake
+// and three groups of track coins.
 public static partial class Scenes
 {
     public const float RaceSlope = 5f, RaceLength = 3000f, RaceGliderAt = 100f, RaceRampAt = 150f, RaceDropAt = 165f, RaceDrop = 100f, RaceFinishAt = 2500f;
     public const float RaceBoosterAt = 1000f, RaceFlagsAt = 1100f, RaceFlagGap = 30f, RaceSnowflakeAt = 1450f, RaceCoinsAt = 1500f;
+    public const float RaceNoWrongWayFrom = 400f, RaceNoWrongWayTo = 500f;
     public const int RaceFlagCount = 10;
 
     /// <summary>A point on the track: x across, d along the slope (downhill), h above its surface.</summary>
@@ -178,15 +180,27 @@ public static partial class Scenes
             Quaternion.Euler(RaceSlope - rise, 0, 0), new Vector3(12, 1, len)).tag = "Feitai";
         Prefabs.GliderPickup(scene, OnTrack(0, RaceGliderAt, 2));
         RacePickups(track.transform, scene);
+        // The wrong-way zone: past its first gate the check is off; past the second the player follows the
+        // second group of race points and the check is on again.
+        for (int i = 0; i < 2; i++)
+        {
+            BoxCollider gate = Box("CheckWrongWay" + i, scene, "Default", OnTrack(0, i == 0 ? RaceNoWrongWayFrom : RaceNoWrongWayTo, 5), slope, new Vector3(200, 40, 2));
+            gate.isTrigger = true;
+            CheckWrongWayTriggerer zone = gate.gameObject.AddComponent<CheckWrongWayTriggerer>();
+            zone.isCancelCheckWrongWay = i == 0;
+            zone.shouldSwitchRacePoints = zone.shouldBeginCheckWrongWay = i == 1;
+        }
         BoxCollider finish = Box("LevelFinish", scene, "Default", OnTrack(0, RaceFinishAt, 5), slope, new Vector3(200, 40, 2));
         finish.isTrigger = true;
         finish.gameObject.AddComponent<LevelFinishTrigger>();
 
-        // Race points every 50 m down the middle, named with fixed width so that they sort in track order.
+        // Race points every 50 m down the middle, named with fixed width so that they sort in track order;
+        // the player's second group, which the wrong-way zone switches to, runs on the same line.
         Transform xuedao = Build.Obj("xuedao", Build.Obj("Basic", scene).transform).transform;
-        foreach (string group in new[] { "PlayerRacePoints", "AiRacePoints" })
+        foreach (string group in new[] { "PlayerRacePoints", "PlayerRacePoints", "AiRacePoints" })
         {
-            Transform points = Build.Obj("Group0", Build.Obj(group, xuedao).transform).transform;
+            Transform parent = xuedao.Find(group) ?? Build.Obj(group, xuedao).transform;
+            Transform points = Build.Obj("Group" + parent.childCount, parent).transform;
             for (int i = 1; i * 50 <= RaceFinishAt + 100; i++)
                 Build.Obj("p" + i.ToString("D3"), points).transform.position = OnTrack(0, i * 50, 1);
         }
@@ -273,6 +287,8 @@ public static partial class Scenes
         t.position = position;
         t.rotation = Quaternion.Euler(RaceSlope, 0, 0);
         t.gameObject.AddComponent<Rigidbody>();
+        // A trigger collider named after the rider, as the rider prefab has (the wrong-way zones match that name).
+        t.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
         CharacterContainer cc = t.gameObject.AddComponent<CharacterContainer>();
         cc.isAi = ai;
         MCharacterController ctrl = cc.charCtrl = t.gameObject.AddComponent<MCharacterController>();

@@ -77,6 +77,7 @@ public class CoinManager : MonoBehaviour {
 	{
 		GameData.Instance.playerData.sp += num;
 		GameData.Instance.playerData.Save(PlayerData.prefsKey);
+		SelectSceneContainer.Instance.spLabel.text = GameData.Instance.playerData.sp.ToString();
 	}
 	
 	private void UpdateLabel()

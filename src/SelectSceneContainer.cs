@@ -57,6 +57,7 @@ public class SelectSceneContainer : MonoBehaviour {
             return;
         }
 		_instance = this;
+		spLabel.text = GameData.Instance.playerData.sp.ToString();
     }
 
     void OnEnable()

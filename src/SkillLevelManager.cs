@@ -91,6 +91,7 @@ public class SkillLevelManager : MonoBehaviour
 
     private void HideSkillLevelSprite()
     {
+        currSkillLevel = SkillLevel.None;
         if (skillLevelSpriteTweener)
         {
             // The sprite is disabled only after the hide tween ends, so the hide animation stays

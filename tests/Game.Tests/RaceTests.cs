@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ConfigManager;
 using UnityEngine;
@@ -166,6 +167,49 @@ public class RaceTests
         for (int i = 0; i < 400 && !Play.Active("UI Root/wrongway"); i++)   // turning on, round and up the slope
             Play.Do("wait 0.02");
         Assert.True(Play.Active("UI Root/wrongway") && p.charCtrl.isWrongWay && Mathf.Abs(Heading(p)) > 90);
+    }
+
+    [Fact]
+    public void InTheWrongWayZoneNoSignShowsAndPastItsSecondGateTheSwitchedRacePointsShowItAgain()
+    {
+        CharacterContainer p = Race(2);   // a Rank race
+        Func<bool> wrong = () => Play.Active("UI Root/wrongway") || p.charCtrl.isWrongWay;
+        foreach (float d in new[] { Scenes.RaceNoWrongWayFrom + 50, Scenes.RaceNoWrongWayTo + 30 })
+        {
+            TutorialTests.Until(() => p.transform.position.z > Scenes.OnTrack(0, d, 0).z);
+            Play.Do("stick 0 -1", "wait 2", "stick -1 0");   // stops and turns round, up the slope
+            TutorialTests.Until(() => Mathf.Abs(Heading(p)) > 170);
+            Play.Do("stick 0 0", "wait 2");
+            Assert.Equal(d > Scenes.RaceNoWrongWayTo, wrong());
+            Play.Do("stick -1 0");   // and back down
+            TutorialTests.Until(() => Mathf.Abs(Heading(p)) < 10);
+            Play.Do("stick 0 0");
+        }
+        int point = p.playerNavi.currTargetPointIdx;
+        Play.Do("wait 5");
+        Assert.Same(p.playerNavi.trackPointGroups[1], p.playerNavi.trackPoints);
+        Assert.True(p.playerNavi.currTargetPointIdx > point && !wrong());
+        Assert.Equal("4", Play.Text("UI Root/TopPanel/Rank/lblRank"));   // the AIs rode on meanwhile
+    }
+
+    [Fact]
+    public void EachStuntThatReachesBigAirShowsTheWord()
+    {
+        CharacterContainer p = Race();
+        for (int jump = 0; jump < 2; jump++)
+        {
+            Play.Do("wait 1");
+            Jump(p);
+            Play.Do("press " + Btn + "BtnGrabLeft", "stick 0 1", "wait 0.8", "stick 0 0");   // 270 points of grab and roll
+            bool shown = false;
+            for (int i = 0; i < 500 && p.CurrMainState == CharacterContainer.MainState.InAir; i++)
+            {
+                Play.Do("wait 0.02");
+                shown |= Sprite("UI Root/SkillLevelManager/sptSkillLevel").enabled && Rating == "SkillLevel_BigAir";
+            }
+            Play.Do("release " + Btn + "BtnGrabLeft");
+            Assert.True(shown, "jump " + jump);
+        }
     }
 
     [Fact]

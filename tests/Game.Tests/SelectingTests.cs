@@ -185,16 +185,20 @@ public class SelectingTests
     }
 
     [Fact]
-    public void SpShopSellsSpForCoinsOrOpensTheCoinShop()
+    public void SpShopSellsSpForCoinsAndCountsThemOrOpensTheCoinShop()
     {
-        string folder = Enter();
+        string folder = Enter(p => p.coin = 1500);
+        Assert.Equal("1", Play.Text(Top + "BtnSp/lblSp"));
         Play.Do("click " + Top + "BtnSp", "wait 1");
         Assert.Equal("5", Play.Text(Pop + "BuySpPopup/spItemGrid/SpItem1/spNumLabel"));
-        Play.Do("click " + Pop + "BuySpPopup/spItemGrid/SpItem1", "click " + Pop + "BuySpPopup/spItemGrid/SpItem0", "wait 1");
-        Assert.True(Play.Active(Pop + "ShopPopup"));   // 2000 - 2000 leaves nothing for the 500 pack
+        Play.Do("click " + Pop + "BuySpPopup/spItemGrid/SpItem0");
+        Assert.Equal("2", Play.Text(Top + "BtnSp/lblSp"));
+        Play.Do("click " + Pop + "BuySpPopup/spItemGrid/SpItem0", "click " + Pop + "BuySpPopup/spItemGrid/SpItem1", "wait 1");
+        Assert.Equal("3", Play.Text(Top + "BtnSp/lblSp"));
+        Assert.True(Play.Active(Pop + "ShopPopup"));   // 500 left is short of the 5 pack
         PlayerData saved = Reload(folder);
-        Assert.Equal(0, saved.coin);
-        Assert.Equal(6, saved.sp);
+        Assert.Equal(500, saved.coin);
+        Assert.Equal(3, saved.sp);
     }
 
     [Fact]

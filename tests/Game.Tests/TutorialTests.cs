@@ -10,7 +10,7 @@ public class TutorialTests
     const string Info = "GuideManager/GuideInfo", Skills = "UI Root/InputUIContainer/SkillBtnContainer/";
 
     /// <summary>Plays frames until done() holds (at most 200 s of frames).</summary>
-    static void Until(Func<bool> done)
+    internal static void Until(Func<bool> done)
     {
         for (int i = 0; i < 10000 && !done(); i++)
             Play.Do("wait 0.02");
