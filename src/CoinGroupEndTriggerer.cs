@@ -9,7 +9,7 @@ public class CoinGroupEndTriggerer : MonoBehaviour {
 
 	// Hides the groups behind the first listed one, then shows the listed groups.
 	void OnTriggerEnter(Collider other) {
-		if (other.transform.root.name == PlayerName && showGroup.Length > 0) {
+		if (other.transform.root.name == PlayerName) {
 			GameCoinManager.Instance.HidePrevGroups(showGroup[0]);
 			foreach (int id in showGroup) {
 				GameCoinManager.Instance.ShowGroup(id);

@@ -35,15 +35,6 @@ public class EventManager
 			listeners[typeof(T)] = Delegate.Remove(old, handler);
 		}
 	}
-
-	public void Raise<T>(T e)
-	{
-		Delegate handlers;
-		if (listeners.TryGetValue(typeof(T), out handlers) && handlers != null)
-		{
-			((Action<T>)handlers)(e);
-		}
-	}
 }
 
 public enum NMessageType

@@ -1,6 +1,4 @@
 // The saved game state: player data and settings, loaded from PlayerPrefs on first use or made new.
-using System;
-using System.Globalization;
 using LitJson;
 using UnityEngine;
 
@@ -22,13 +20,6 @@ public class GameData
 
 	public PlayerData playerData;
 	public SettingData settingData;
-
-	static GameData()
-	{
-		// LitJson's own DateTime text depends on the culture; the round-trip form does not.
-		JsonMapper.RegisterExporter<DateTime>((t, w) => w.Write(t.ToString("o", CultureInfo.InvariantCulture)));
-		JsonMapper.RegisterImporter<string, DateTime>(s => DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind));
-	}
 
 	private GameData()
 	{

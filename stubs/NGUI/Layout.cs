@@ -10,8 +10,6 @@ public class BetterList<T>
 
     public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
 
-    public IEnumerator<T> GetEnumerator() { for (int i = 0; i < size; i++) yield return buffer[i]; }
-
     public void Add(T item)
     {
         if (size == buffer.Length) Array.Resize(ref buffer, size * 2);
@@ -19,9 +17,7 @@ public class BetterList<T>
     }
 
     public int IndexOf(T item) { return Array.IndexOf(buffer, item, 0, size); }
-    public bool Contains(T item) { return IndexOf(item) >= 0; }
     public void Clear() { size = 0; }
-    public T[] ToArray() { T[] a = new T[size]; Array.Copy(buffer, a, size); return a; }
 
     public void RemoveAt(int index)
     {
@@ -157,8 +153,6 @@ public class UIDragDropRoot : MonoBehaviour
 public static class NGUITools
 {
     public static GameObject AddChild(GameObject parent) { return Attach(new GameObject(), parent); }
-
-    public static GameObject AddChild(GameObject parent, GameObject prefab) { return Attach((GameObject)UnityEngine.Object.Instantiate(prefab), parent); }
 
     static GameObject Attach(GameObject go, GameObject parent)
     {

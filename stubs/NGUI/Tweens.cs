@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace AnimationOrTween
 {
-    public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
     public enum EnableCondition { DoNothing, EnableThenPlay }
     public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
 }
@@ -28,9 +27,6 @@ public abstract class UITweener : MonoBehaviour
     float mWait;
     float mFactor;
     float mSign = 1f;
-
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-    public Direction direction => mSign < 0f ? Direction.Reverse : Direction.Forward;
 
     void Update()
     {
@@ -78,7 +74,6 @@ public abstract class UITweener : MonoBehaviour
     }
 
     public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
 
     public void ResetToBeginning()
     {
@@ -100,12 +95,6 @@ public class TweenScale : UITweener
     protected override void OnUpdate(float f, bool isFinished) { transform.localScale = from + (to - from) * f; }
 }
 
-public class TweenRotation : UITweener
-{
-    public Vector3 from, to; // Euler angles
-    protected override void OnUpdate(float f, bool isFinished) { transform.localRotation = Quaternion.Euler(from + (to - from) * f); }
-}
-
 public class TweenAlpha : UITweener
 {
     public float from = 1f, to = 1f;
@@ -113,16 +102,6 @@ public class TweenAlpha : UITweener
     {
         UIRect rect = GetComponent<UIRect>();
         if (rect != null) rect.alpha = from + (to - from) * f;
-    }
-}
-
-public class TweenColor : UITweener
-{
-    public Color from = Color.white, to = Color.white;
-    protected override void OnUpdate(float f, bool isFinished)
-    {
-        UIWidget w = GetComponent<UIWidget>();
-        if (w != null) w.color = new Color(from.r + (to.r - from.r) * f, from.g + (to.g - from.g) * f, from.b + (to.b - from.b) * f, from.a + (to.a - from.a) * f);
     }
 }
 
@@ -143,10 +122,7 @@ public class UIPlayTween : MonoBehaviour
 {
     public GameObject tweenTarget;
     public int tweenGroup;
-    public Direction playDirection = Direction.Forward;
     public bool resetOnPlay;
-    public bool resetIfDisabled;
-    public bool includeChildren;
     public EnableCondition ifDisabledOnPlay = EnableCondition.DoNothing;
     public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -168,15 +144,13 @@ public class UIPlayTween : MonoBehaviour
         foreach (UITweener tw in mPlaying) EventDelegate.Remove(tw.onFinished, OnTweenFinished);
         mPlaying.Clear();
         mPlays++;
-        mForward = playDirection == Direction.Reverse ? !forward : forward;
+        mForward = forward;
 
-        UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
-        foreach (UITweener tw in tweens)
+        foreach (UITweener tw in go.GetComponents<UITweener>())
         {
             if (tw.tweenGroup != tweenGroup) continue;
-            bool wasEnabled = tw.enabled;
-            tw.Play(playDirection == Direction.Toggle ? tw.direction == Direction.Reverse : mForward);
-            if (resetOnPlay || (resetIfDisabled && !wasEnabled)) tw.ResetToBeginning();
+            tw.Play(mForward);
+            if (resetOnPlay) tw.ResetToBeginning();
             mPlaying.Add(tw);
             EventDelegate.Add(tw.onFinished, OnTweenFinished, true);
         }

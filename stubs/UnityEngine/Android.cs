@@ -18,7 +18,6 @@ namespace UnityEngine
         }
         public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
         public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName); }
 
         // Every bool question (ads ready or showing, ads-free) answers false; unknown names give default(T).

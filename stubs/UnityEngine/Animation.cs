@@ -135,12 +135,6 @@ namespace UnityEngine
             return this[name];
         }
 
-        public void Stop()
-        {
-            foreach (var s in States) StopState(s);
-            store.queue.Clear();
-        }
-
         public void Stop(string name) { var s = this[name]; if (s != null) StopState(s); }
 
         void StopOthers(AnimationState s, PlayMode mode, float fade)

@@ -28,8 +28,6 @@ namespace UnityEngine
             return op;
         }
 
-        public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.SceneOrder[index]); }
-
         public static void Quit()
         {
             if (Engine.QuitRequested) return;
@@ -48,7 +46,6 @@ namespace UnityEngine
         public static float deltaTime { get { return dt; } }
         public static float fixedDeltaTime { get { return Engine.FrameTime; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float unscaledTime { get { return (float)unscaled; } }
         public static float realtimeSinceStartup { get { return (float)unscaled; } }
         public static int frameCount { get { return frame; } }
         public static float timeScale { get; set; } = 1f;
@@ -72,8 +69,6 @@ namespace UnityEngine
     {
         sealed class Store
         {
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -92,23 +87,14 @@ namespace UnityEngine
 
         internal static void Reload() { store = null; }
 
-        public static int GetInt(string key, int defaultValue = 0) { return S.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return S.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return S.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Save(); }
-        public static void SetString(string key, string value) { Remove(key); S.strings[key] = value; Save(); }
-        public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { store = new Store(); Save(); }
+        public static void SetString(string key, string value) { S.strings[key] = value; Save(); }
 
         public static void Save()
         {
             Directory.CreateDirectory(Engine.SaveFolder);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(S, new JsonSerializerOptions { WriteIndented = true }));
         }
-
-        static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
     }
 
     public static class Debug
@@ -134,26 +120,21 @@ namespace UnityEngine
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
     }
 
-    // Keys, axes and acceleration are set by the host: a key set down is down for the next frame
+    // Keys and acceleration are set by the host: a key set down is down for the next frame
     // and reads as released (GetKeyUp) the frame after.
     public static class Input
     {
         static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 acceleration { get; private set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
-        public static bool GetKey(string name) { return GetKey(Key(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxis(string axisName) { return 0f; } // no keyboard or gamepad on the device
 
         public static void SetKeyDown(KeyCode key) { pending.Add(key); }
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void SetAcceleration(Vector3 value) { acceleration = value; }
 
         static KeyCode Key(string name) { return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None; }
@@ -169,7 +150,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            pending.Clear(); down.Clear(); up.Clear(); axes.Clear();
+            pending.Clear(); down.Clear(); up.Clear();
             acceleration = Vector3.zero;
             gyro.enabled = false;
         }
@@ -196,7 +177,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public float[] layerCullDistances = new float[32];
         public bool orthographic;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public Color backgroundColor;
 
         // The first enabled camera tagged MainCamera on an active object in the scene.
         public static Camera main
@@ -54,12 +53,6 @@ namespace UnityEngine
         {
             Vector3 v = WorldToViewportPoint(position);
             return new Vector3((rect.xMin + v.x * rect.width) * Screen.width, (rect.yMin + v.y * rect.height) * Screen.height, v.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            float vx = (position.x / Screen.width - rect.xMin) / rect.width, vy = (position.y / Screen.height - rect.yMin) / rect.height;
-            return ViewportToWorldPoint(new Vector3(vx, vy, position.z));
         }
     }
 }

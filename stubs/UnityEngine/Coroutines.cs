@@ -106,13 +106,7 @@ namespace UnityEngine
 
         internal static void CancelInvokes(MonoBehaviour owner, string name)
         {
-            foreach (Inv i in invokes) if (i.owner == owner && (name == null || i.name == name)) i.dead = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (Inv i in invokes) if (!i.dead && i.owner == owner && i.name == name) return true;
-            return false;
+            foreach (Inv i in invokes) if (i.owner == owner && i.name == name) i.dead = true;
         }
 
         // Fires every call due on scaled time; a repeating one may fire more than once a frame.

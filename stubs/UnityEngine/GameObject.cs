@@ -61,14 +61,10 @@ namespace UnityEngine
             Engine.SyncTree(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -101,12 +97,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in comps) if (c.GetType().Name == type) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var l = new List<T>();
@@ -132,7 +122,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) { Send(methodName, false, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Send(methodName, true, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, false, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, true, value, options); }
 

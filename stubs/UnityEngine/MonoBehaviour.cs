@@ -18,14 +18,8 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, c => c.name == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, c => c.e == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopRoutines(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, 0f, false); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate, true); }
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get { return objName; } set { objName = value; } }
-        public int GetInstanceID() { return id; }
         public override int GetHashCode() { return id; }
         public override bool Equals(object o) { return o is Object x ? this == x : o == null && destroyed; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -43,12 +42,11 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.Live(type)).ToArray(); }
 
-        public static Object Instantiate(Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
+        public static Object Instantiate(Object original) { return Clone(original); }
 
         // A GameObject (or a component's GameObject) is copied with its whole tree; references into the
         // tree are re-pointed at the copies. Other objects (materials...) are copied member by member.
-        static Object Clone(Object original, bool place, Vector3 pos, Quaternion rot)
+        static Object Clone(Object original)
         {
             if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -71,8 +69,7 @@ namespace UnityEngine
             finally { Engine.suppress--; }
             copy.name = src.name + "(Clone)";
             Transform t = copy.transform, st = src.transform;
-            if (place) { t.position = pos; t.rotation = rot; }
-            else if (!(st.p is null)) { t.position = st.position; t.rotation = st.rotation; }
+            if (!(st.p is null)) { t.position = st.position; t.rotation = st.rotation; }
             Engine.SyncTree(copy);
             return original is Component c ? (Object)map[c] : copy;
         }

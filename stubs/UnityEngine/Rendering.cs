@@ -25,7 +25,6 @@ namespace UnityEngine
         public Vector2 mainTextureOffset;
 
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             name = source.name;
@@ -44,7 +43,6 @@ namespace UnityEngine
     {
         Material shared;
         bool own;
-        public bool enabled = true;
 
         public Material sharedMaterial { get { return shared; } set { shared = value; own = false; } }
 
@@ -80,7 +78,6 @@ namespace UnityEngine
     {
         Color[] pixels = new Color[1];
 
-        public Texture2D() { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {

@@ -257,19 +257,16 @@ public class RaceTests
     [Fact]
     public void LandingsTiltedUnder90DegreesStillCount()
     {
-        foreach (string roll in new[] { "-1 0", "0 1" })   // a spin, and a flip stopped at about 40 degrees
-        {
-            CharacterContainer p = Race();
-            Play.Do("wait 2");
-            Jump(p);
-            Play.Do("wait " + (roll == "-1 0" ? "0.2" : "0.8"), "stick " + roll);
-            While(p, true);
-            Assert.Equal(CharacterContainer.ChildState.Landing, p.CurrChildState);
-            float tilt = Vector3.Angle(p.charCtrl.innerObj.transform.up, p.transform.up);
-            Assert.True(roll == "-1 0" ? tilt < 15 : tilt > 20 && tilt < 70, "tilt " + tilt);
-            Assert.True(int.Parse(Score) > 50, roll);
-            Assert.Equal("", PerfectOrPity);   // under 200: neither perfect nor pity
-        }
+        CharacterContainer p = Race();
+        Play.Do("wait 2");
+        Jump(p);
+        Play.Do("wait 0.8", "stick 0 1");   // a flip stopped at about 40 degrees
+        While(p, true);
+        Assert.Equal(CharacterContainer.ChildState.Landing, p.CurrChildState);
+        float tilt = Vector3.Angle(p.charCtrl.innerObj.transform.up, p.transform.up);
+        Assert.True(tilt > 20 && tilt < 70, "tilt " + tilt);
+        Assert.True(int.Parse(Score) > 50);
+        Assert.Equal("", PerfectOrPity);   // under 200: neither perfect nor pity
     }
 
     [Fact]

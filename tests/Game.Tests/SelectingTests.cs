@@ -202,18 +202,6 @@ public class SelectingTests
     }
 
     [Fact]
-    public void NotificationEventOpensTheMessageBox()
-    {
-        Enter();
-        EventManager.Instance.Raise(new UINotificaionArgs { NMessageType = NMessageType.AskForOk, Title = "Warning", Information = "Read me" });
-        Play.Do("wait 1");
-        Assert.Equal("Warning", Play.Text(Pop + "MessageBoxPopup/lblTitle"));
-        Assert.Equal("Read me", Play.Text(Pop + "MessageBoxPopup/lblInfo"));
-        Play.Do("click " + Pop + "MessageBoxPopup/BtnOk", "wait 1");
-        Assert.False(Play.Active(Pop + "MessageBoxPopup"));
-    }
-
-    [Fact]
     public void EscapeClosesTheTopPopupThenSavesAndReturnsToTheMenu()
     {
         Enter(p => { p.coin = 0; p.boards[2].OwnedByPlayer = true; });

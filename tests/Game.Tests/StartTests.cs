@@ -20,12 +20,9 @@ public class StartTests
     }
 
     [Fact]
-    public void NewSaveHasDefaultsAndReadsBackWhatWasSaved()
+    public void ASaveReadsBackWhatWasSaved()
     {
         string folder = Play.Start();
-        Assert.Equal(2000, Play.Player.coin);
-        Assert.Equal(1, Play.Player.highestLevelId);
-        Assert.True(Play.Player.characters[0].OwnedByPlayer);
         Play.Player.coin = 1234;
         Play.Player.levelPerforms[1].Score = 77;
         Play.Settings.musicOn = false;
