@@ -51,11 +51,12 @@ public static class Shell
                 Engine.Step();
                 break;
             case "drag":
-                string[] d = arg.Split(' ');
-                string target = string.Join(" ", d, 0, d.Length - 2);
+                int cut = arg.LastIndexOf(' ', arg.LastIndexOf(' ') - 1);
+                string target = arg.Substring(0, cut);
+                float[] delta = Numbers(arg.Substring(cut));
                 if (Send(target, "OnPress", true))
                 {
-                    Send(target, "OnDrag", new Vector2(float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture)));
+                    Send(target, "OnDrag", new Vector2(delta[0], delta[1]));
                     Send(target, "OnPress", false);
                 }
                 Engine.Step();
@@ -65,16 +66,16 @@ public static class Shell
                 Engine.Step();
                 break;
             case "stick":
-                string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                float[] xy = Numbers(arg);
                 NGUIJoystick stick = UnityEngine.Object.FindObjectOfType(typeof(NGUIJoystick)) as NGUIJoystick;
                 if (stick == null)
                     output.WriteLine("no joystick in this scene");
                 else
-                    stick.SetAxis(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+                    stick.SetAxis(new Vector2(xy[0], xy[1]));
                 Engine.Step();
                 break;
             case "tilt":
-                float[] a = Array.ConvertAll(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries), w => float.Parse(w, CultureInfo.InvariantCulture));
+                float[] a = Numbers(arg);
                 Input.SetAcceleration(new Vector3(a[0], a[1], a[2]));
                 Engine.Step();
                 break;
@@ -109,6 +110,11 @@ public static class Shell
                 break;
         }
         return !Engine.QuitRequested;
+    }
+
+    static float[] Numbers(string words)
+    {
+        return Array.ConvertAll(words.Split(' ', StringSplitOptions.RemoveEmptyEntries), w => float.Parse(w, CultureInfo.InvariantCulture));
     }
 
     /// <summary>The live object at a hierarchy path such as "UI Root/TopPanel/BtnPlay", or null.</summary>

@@ -40,7 +40,7 @@ namespace UnityEngine
             public string name;
             public double due;
             public float rate;
-            public bool repeat, dead;
+            public bool dead;
         }
 
         static readonly List<Coroutine> routines = new List<Coroutine>();
@@ -99,9 +99,9 @@ namespace UnityEngine
             foreach (Coroutine co in routines) if (co.owner == owner && which(co)) co.done = true;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float rate, bool repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float rate)
         {
-            invokes.Add(new Inv { owner = owner, name = name, due = Time.t + delay, rate = rate, repeat = repeat });
+            invokes.Add(new Inv { owner = owner, name = name, due = Time.t + delay, rate = rate });
         }
 
         internal static void CancelInvokes(MonoBehaviour owner, string name)
@@ -109,14 +109,14 @@ namespace UnityEngine
             foreach (Inv i in invokes) if (i.owner == owner && i.name == name) i.dead = true;
         }
 
-        // Fires every call due on scaled time; a repeating one may fire more than once a frame.
+        // Fires every call due on scaled time; one may fire more than once a frame.
         static void FireInvokes()
         {
             foreach (Inv i in invokes.ToArray())
                 while (!i.dead && i.due <= Time.t + 1e-5)
                 {
                     if (Object.Dead(i.owner)) { i.dead = true; break; }
-                    if (i.repeat) i.due += Math.Max(i.rate, 0.001); else i.dead = true;
+                    i.due += Math.Max(i.rate, 0.001);
                     if (!Call(i.owner, i.name))
                         Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
                 }

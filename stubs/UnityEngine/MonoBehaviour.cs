@@ -19,7 +19,7 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, c => c.name == methodName); }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate, true); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
     }
 }
