@@ -44,7 +44,7 @@ public class AINavigation : MonoBehaviour {
 	CharacterContainer charContainer ;
 
 	/// <summary>
-	/// Aims at the first track point, with a plane facing the direction of travel so crossing it
+	/// Aims at the first track point, with a plane facing back toward the start so crossing it
 	/// can be detected.
 	/// </summary>
 	public void Init()
@@ -55,7 +55,7 @@ public class AINavigation : MonoBehaviour {
 
 		currTargetPoint = trackPoints[ currTargetPointIdx ];
 
-		Vector3 planeDir = ( currTargetPoint - prevTargetPoint ).normalized ;
+		Vector3 planeDir = ( prevTargetPoint - currTargetPoint ).normalized ;
 
 		currTargetPlane = new Plane( planeDir, currTargetPoint );
 		// 设置导航用平面
@@ -112,7 +112,7 @@ public class AINavigation : MonoBehaviour {
 			// by -4 or 4 units, and 0 or a non-digit leaves the end point alone.
 			int index = str[ str.Length - 1 ] - '0';
 
-			if ( index < shiftDistArray.Length )
+			if ( index >= 0 && index < shiftDistArray.Length )
 			{
 				Vector3 shiftedTrackPointEnd
 					= trackPointEnd + rightDir * shiftDistArray[ index ];

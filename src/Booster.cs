@@ -18,13 +18,13 @@ public class Booster : MonoBehaviour
     }
 
     /// <summary>
-    /// Boost stays on for one second, then the booster is locked for five more seconds before it
-    /// can fire again.
+    /// Boost stays on for boostDuration (one second), then the booster is locked for five more seconds
+    /// before it can fire again.
     /// </summary>
     IEnumerator DelayBoost()
     {
         canBoost = false;
-        yield return new WaitForSeconds(1f);
+        yield return new WaitForSeconds(boostDuration);
         MainSceneContainer.Instance.GetCharContainer("Player").charCtrl.shouldBoost = false;
         yield return new WaitForSeconds(5f);
         canBoost = true;

@@ -102,8 +102,8 @@ public class ClearingPopup : PopupBase {
 		currLevelInfo = levelInfo;
 
 		items[0].SetContent("Finish", true);
-		// Strictly greater than: a score equal to the target does not tick the objective.
-		items[1].SetContent("Get score > " + levelInfo.score, MainSceneContainer.Instance.clearingSystem.Score > levelInfo.score);
+		// Ticked as ClearingSystem gives the score star: a score equal to the target counts.
+		items[1].SetContent("Get score > " + levelInfo.score, MainSceneContainer.Instance.clearingSystem.Score >= levelInfo.score);
 
 		// Read before the merge below, so the "new" badge compares against the previous best.
 		int bestScore = GameData.Instance.playerData.levelPerforms[levelInfo.level_id].Score;
@@ -140,7 +140,7 @@ public class ClearingPopup : PopupBase {
 
 		if(levelInfo.level_mode == ConfigManager.LevelConfig.LevelMode.Time)
 		{
-			items[2].SetContent("Use Time < " + levelInfo.time + "s", cs.TimeUsed < levelInfo.time);
+			items[2].SetContent("Use Time < " + levelInfo.time + "s", cs.TimeUsed <= levelInfo.time);
 
 			bestTimeOrRankLabel.transform.parent.GetComponent<UILabel>().text = "Best Time:";
 			int bestTime = levelPerform.Time;

@@ -91,6 +91,10 @@ public class EnergySpriteManager : MonoBehaviour
         }
         else
         {
+            if (energyBarTweener != null)
+            {
+                energyBarTweener.Kill();
+            }
             energySprite.fillAmount = energy / maxEnergy;
             energyGlowOutSprite.fillAmount = energy / maxEnergy;
             energyGlowInSprite.fillAmount = energy / maxEnergy;

@@ -93,11 +93,10 @@ public class GameCoinManager : MonoBehaviour {
                 int groupId = coinGroupInfos[i].id;
                 GameObject go = new GameObject("CoinGroup" + groupId.ToString("D3"));
                 go.transform.parent = transform;
-                // Groups are stored at their id, so ids must run 0 to count-1 without gaps;
-                // positions use the loop index, which lines up only when the file is sorted by id.
+                // Groups are stored at their id, so ids must run 0 to count-1 without gaps.
                 coinGroups[groupId] = go.AddComponent<CoinGroup>();
                 coinGroups[groupId].Id = groupId;
-                coinGroups[i].SetCoinPositions(coinGroupInfos[i].x_s, coinGroupInfos[i].y_s, coinGroupInfos[i].z_s);
+                coinGroups[groupId].SetCoinPositions(coinGroupInfos[i].x_s, coinGroupInfos[i].y_s, coinGroupInfos[i].z_s);
             }
 
             // Show first group of coins
@@ -188,7 +187,10 @@ public class GameCoinManager : MonoBehaviour {
         {
             // The coin goes back to the pool only after reaching the counter, then the count goes
             // up by one.
-            coinPool.Free(coin.GetComponent<CoinTriggerer>());
+            if (isCoinPoolMode)
+            {
+                coinPool.Free(coin.GetComponent<CoinTriggerer>());
+            }
             coin.SetActiveRecursively(false);
             uiCoinTweener.Play();
             coinNum++;

@@ -315,6 +315,7 @@ public class MainSceneContainer : MonoBehaviour{
 		
 		AudioManager.Instance.PlayGameFinishedMusic();
 		isGameFinished = true;
+		UpdateGameTime();
 		isGaming = false;
 		LevelScore = GetCharContainer( "Player" ).scoreCtrl.LevelScore;
 		uiCtrl.DisablePauseBtn();

@@ -52,7 +52,7 @@ public class PausePopup : PopupBase
         EventDelegate.Remove(resumeButton.onClick, Resume);
         EventDelegate.Remove(mainMenuButton.onClick, GoMainMenu);
         EventDelegate.Remove(retryButton.onClick, Retry);
-        // The objective button listener is added in OnEnable but not removed here.
+        EventDelegate.Remove(objectiveButton.onClick, ShowObjective);
         EventDelegate.Remove(musicButton.onClick, OnMusicBtnClick);
         EventDelegate.Remove(soundButton.onClick, OnSoundBtnClick);
         EventDelegate.Remove(stickOrTiltButton.onClick, OnStickOrTiltBtnClick);

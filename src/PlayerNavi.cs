@@ -36,14 +36,14 @@ public class PlayerNavi : MonoBehaviour {
 	bool shouldCheckWrongWay=true;
 	float angle;
 	public void Init(){
-		// The first plane faces from the start position to point 0, so the player begins on its
+		// The first plane faces from point 0 back to the start position, so the player begins on its
 		// positive side.
 		prevTargetPoint = transform.position;
 		currTargetPointIdx = 0;
 		
 		currTargetPoint = trackPoints[currTargetPointIdx];
 		
-		Vector3 normal = (currTargetPoint-prevTargetPoint).normalized;
+		Vector3 normal = (prevTargetPoint-currTargetPoint).normalized;
 		
 		currTargetPlane = new Plane( normal, currTargetPoint );
 	}

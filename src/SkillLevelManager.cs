@@ -154,7 +154,7 @@ public class SkillLevelManager : MonoBehaviour
 
     public void ShowGateMasterSprite(int score)
     {
-        ShowSkillLevelSpriteEffect(skillLevelSpriteNameBase + "SkiMaster");
+        ShowSkillLevelSpriteEffect(skillLevelSpriteNameBase + "GateMaster");
         currSkillLevel = SkillLevel.GateMaster;
         ShowNumber(score, true);
         showingGateEffectBeginTime = Time.time;
@@ -219,24 +219,25 @@ public class SkillLevelManager : MonoBehaviour
         {
             // A replay redraws every digit so the whole row follows the freshly reset rating
             // sprite.
-            if (replay|| thousandDigit != prevThousandDigit)
+            if (replay |= thousandDigit != prevThousandDigit)
             { UpdateDigitSprite(thousandSprite, thousandDigit, skillLevelSprite); }
-            if (replay || hundredDigit != prevHundredDigit)
+            if (replay |= hundredDigit != prevHundredDigit)
             { UpdateDigitSprite(hundredSprite, hundredDigit, thousandSprite); }
         }
         else
         {
             thousandSprite.enabled = false;
-            if (replay || hundredDigit != prevHundredDigit)
+            if (replay |= hundredDigit != prevHundredDigit || prevThousandDigit > 0)
             { UpdateDigitSprite(hundredSprite, hundredDigit, skillLevelSprite); }
         }
 
-        if (replay || decadeDigit != prevDecadeDigit)
+        if (replay |= decadeDigit != prevDecadeDigit)
         { UpdateDigitSprite(decadeSprite, decadeDigit, hundredSprite); }
-        if (replay || unitDigit != prevUnitDigit)
+        if (replay |= unitDigit != prevUnitDigit)
         { UpdateDigitSprite(unitSprite, unitDigit, decadeSprite); }
 
-        // Stored after drawing so the next call redraws only digits that changed.
+        // Stored after drawing so the next call redraws only digits that changed, and those to
+        // their right, which sit next to them.
         prevThousandDigit = thousandDigit;
         prevHundredDigit = hundredDigit;
         prevDecadeDigit = decadeDigit;

@@ -71,6 +71,8 @@ public class RaceTests
         Assert.True(MainSceneContainer.Instance.isFirstEnterLevel);
         Assert.Null(Shell.Find("AiPlayer0"));   // a Time level races alone
         Assert.Equal(OnTrack(10), p.transform.position, new Near(1));
+        Play.Do("wait 1");
+        Assert.Equal(0, p.playerNavi.currTargetPointIdx);   // the first race point, at 50 m, is still ahead
         Enter(4, folder);
         Assert.False(MainSceneContainer.Instance.isFirstEnterLevel);   // the entry was saved
         Assert.True(Play.Player.IsLevelEntered(4) && !Play.Player.IsLevelEntered(2));

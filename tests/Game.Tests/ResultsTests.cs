@@ -84,7 +84,7 @@ public class ResultsTests
         // 100, then 50 more for each flag of the streak; the last of the row, with the whole row behind it, is a master's (+50).
         Assert.Equal(new[] { "100 0 SkillLevel_GateTalent", "250 0.25 SkillLevel_GateTalent", "450 0.5 SkillLevel_GateTalent",
             "700 0.75 SkillLevel_GateTalent", "1000 1 SkillLevel_GateTalent", "1350 1 SkillLevel_GateTalent", "1750 1 SkillLevel_GateTalent",
-            "2200 1 SkillLevel_GateTalent", "2700 1 SkillLevel_GateTalent", "3300 1 SkillLevel_SkiMaster" }, seen);
+            "2200 1 SkillLevel_GateTalent", "2700 1 SkillLevel_GateTalent", "3300 1 SkillLevel_GateMaster" }, seen);
         Assert.Equal(1, Play.Get<UISprite>("UI Root/TopPanel/sptEnergy").fillAmount);   // capped at 100
     }
 
@@ -156,7 +156,9 @@ public class ResultsTests
         CharacterContainer[] ais = Enumerable.Range(0, 3).Select(i => Play.Get<CharacterContainer>("AiPlayer" + i)).ToArray();
         Assert.Equal(new[] { "Leo", "Max", "Anna" }, ais.Select(a => a.character.Name));   // Lily, Max, Anna in the config: Lily passes on
         Assert.Equal(new[] { "Classic", "Forest", "Classic" }, ais.Select(a => a.board.Name));
-        Play.Do("wait 36");   // 30 s of race
+        Play.Do("wait 7");
+        Assert.All(ais, ai => Assert.Equal(0, ai.aiNavi.currTargetPointIdx));   // the first race point, at 50 m, is still ahead
+        Play.Do("wait 29");   // 30 s of race
         Assert.Equal(new[] { 18f, 19f, 20f }, ais.Select(a => a.charCtrl.maxForwardSpeed));
         foreach (CharacterContainer ai in ais)
         {
