@@ -29,6 +29,7 @@ public class AssetBundleLoader : MonoBehaviour {
 		try
 		{
 			charObj = Instantiate(bundle.assetBundle.mainAsset) as GameObject;
+			bundle.assetBundle.Unload(false);
 		}
 		catch(System.Exception e){
 			SelectCharacter.exceptionInfo = e.ToString();

@@ -121,6 +121,10 @@ public class BeginningUIController : MonoBehaviour
     {
         AudioManager.Instance.PlayBtnSound();
         popupManager.PopupOptions();
+        if (!this.topPanel.gameObject.active)
+        {
+            this.topPanel.gameObject.SetActiveRecursively(true);
+        }
     }
 
     void OnBtnMoreGamesClicked()

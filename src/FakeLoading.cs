@@ -45,13 +45,13 @@ public class FakeLoading : MonoBehaviour
             if (currProgress < toProgress)
                 currProgress++;
             // Async loading stops at 0.9 until the scene activates, so 85 or more is treated as
-            // done and the bar is scaled by 90.
+            // done and the bar is filled.
             if (toProgress >= 85)
             {
                 toProgress = 100;
                 currProgress = toProgress;
             }
-            loadingBar.value = toProgress / 90.0f;
+            loadingBar.value = currProgress / 100.0f;
         }
     }
     

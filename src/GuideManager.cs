@@ -88,6 +88,13 @@ public class GuideManager : MonoBehaviour
             }
 
 			InitSrcWidget(needInit);
+            // Without its widget or button the step has nothing to tap, so it is passed over
+            // instead of freezing play under the dimmer.
+            if (!srcButton)
+            {
+                GuideManager.Instance.MoveNext();
+                return;
+            }
             
             if (needInit)
             {
@@ -317,6 +324,8 @@ public class GuideManager : MonoBehaviour
                 {
                     PullUpPanel(pointingWidgets[i], ref pointingWidgetPanelDepth[i], ref pointingWidgetParents[i], ref pointingWidgetNewParents[i]);
                 }
+                // A path that does not resolve gets no pointer, as an empty one.
+                if (!pointingWidgets[i]) continue;
 
                 // make pointer in proper position
                 pointers[i] = GameObject.Instantiate(GuideManager.Instance.pointer.gameObject) as GameObject;
@@ -327,8 +336,6 @@ public class GuideManager : MonoBehaviour
                 if (sprite)
                 {
                     sprite.MakePixelPerfect();
-                    // Assumes the path resolved; a null entry from FindUIByPath would fail on this
-                    // line.
                     pointers[i].transform.parent = pointingWidgets[i].transform;
                     // Moves the pointer by half its pixel size, e.g. a 64x64 sprite sits at (-32,
                     // -32) from the widget's pivot.
@@ -504,8 +511,8 @@ public class GuideManager : MonoBehaviour
             if (sceneId < 0)
             {
                 Debug.LogError("InitGuideList: scene not found:" + g.sceneName);
-                // The first unknown scene name stops the loop, so later steps keep sceneId 0.
-                return;
+                // Only this step keeps sceneId 0; the later steps still get theirs.
+                continue;
             }
             g.sceneId = sceneId;
         }

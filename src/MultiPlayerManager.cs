@@ -38,7 +38,10 @@ public class MultiPlayerManager : MonoBehaviour
 		if (Input.GetKeyUp("a"))
 		{
 		    Transform child = charItemGrid.RemoveChild(0);
-		    child.gameObject.SetActiveRecursively(false);
+		    if (child)
+		    {
+		        child.gameObject.SetActiveRecursively(false);
+		    }
 		}
 	}
 

@@ -32,10 +32,14 @@ public class ObjectivePopup : PopupBase
         EventDelegate.Add(cancelButton.onClick, PressCancel);
 
         // Until the in-game tutorial is over the player cannot back out of the objective, so
-        // Cancel is hidden.
+        // Cancel is hidden; after it, Cancel is shown again.
         if (!GameData.Instance.settingData.isInGameTutorialOver)
         {
             cancelButton.gameObject.SetActiveRecursively(false);
+        }
+        else
+        {
+            cancelButton.gameObject.SetActiveRecursively(true);
         }
     }
 
@@ -90,6 +94,8 @@ public class ObjectivePopup : PopupBase
 
         dimmer.active = true;
         onPlayDele = target;
+        // The view-only Show hides Go; with a play callback it is shown again.
+        goButton.gameObject.SetActiveRecursively(true);
 
         tweener.tweenGroup = 0;
         tweener.disableWhenFinished = AnimationOrTween.DisableCondition.DoNotDisable;

@@ -570,6 +570,7 @@ public class Platform: MonoBehaviour
         tex.Apply();
         // Encode texture into PNG
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         string imagePath = Application.persistentDataPath + "/" + System.DateTime.Now.ToFileTime().ToString() + ".png";
 

@@ -294,9 +294,9 @@ public class PopupManager : MonoBehaviour
                 }
             }
 
-            // Pushing from index 0 reverses the order of the popups that were above the removed
-            // one.
-            for (int i = 0; i < list.Count; i++)
+            // Pushed back from the last one popped, so the popups above the removed one keep
+            // their order.
+            for (int i = list.Count - 1; i >= 0; i--)
             {
                 popingStack.Push(list[i]);
             }

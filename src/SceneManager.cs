@@ -152,9 +152,12 @@ public static class SceneManager {
             case SceneEnum.NONE:
                 {
                     // If the loaded scene is not one of these three names, CurrScene stays NONE
-                    // and this call would repeat forever.
+                    // and Back does nothing.
                     SetCurrScene();
-                    Back();
+                    if (CurrScene != SceneEnum.NONE)
+                    {
+                        Back();
+                    }
                     break;
                 }
         }

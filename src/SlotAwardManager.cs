@@ -111,9 +111,8 @@ public class SlotAwardManager : MonoBehaviour
             int itemIdx = RouletteWheelSelection(boardProbabilities);
 
             // Rerolls while the pick is the unowned "Rainbow" board and the limited-time offer has
-            // not ended, so the wheel never hands out that board for free. The loop does not check
-            // for -1, so a -1 here would index the array out of range.
-            while (!GameData.Instance.playerData.boards[itemIdx].OwnedByPlayer && GameData.Instance.playerData.boards[itemIdx].Name == "Rainbow"
+            // not ended, so the wheel never hands out that board for free. A -1 (no board) is kept.
+            while (itemIdx != -1 && !GameData.Instance.playerData.boards[itemIdx].OwnedByPlayer && GameData.Instance.playerData.boards[itemIdx].Name == "Rainbow"
                 && (GameData.Instance.settingData.limitedTimeOfferEndTime - System.DateTime.Now).TotalSeconds > 0)
             {
                 itemIdx = RouletteWheelSelection(boardProbabilities);
@@ -141,7 +140,7 @@ public class SlotAwardManager : MonoBehaviour
             int itemIdx = RouletteWheelSelection(charProbabilities);
             // Same rule as for boards: the unowned "Yuki" stays out of the prize pool while the
             // offer runs.
-            while (!GameData.Instance.playerData.characters[itemIdx].OwnedByPlayer && GameData.Instance.playerData.characters[itemIdx].Name == "Yuki"
+            while (itemIdx != -1 && !GameData.Instance.playerData.characters[itemIdx].OwnedByPlayer && GameData.Instance.playerData.characters[itemIdx].Name == "Yuki"
                 && (GameData.Instance.settingData.limitedTimeOfferEndTime - System.DateTime.Now).TotalSeconds > 0)
             {
                 itemIdx = RouletteWheelSelection(charProbabilities);

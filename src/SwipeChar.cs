@@ -18,8 +18,9 @@ public class SwipeChar : MonoBehaviour {
 	{
         if (charObj)
 		{
-			// Scaled by 0.01 and negated, so a 100-pixel drag to the right turns by -1.
-			charObj.transform.RotateAroundLocal(charObj.transform.up, -delta.x * 0.01f);
+			// Scaled by swipeSnapyness (0.01 by default) and negated, so a 100-pixel drag to the
+			// right turns by -1.
+			charObj.transform.RotateAroundLocal(charObj.transform.up, -delta.x * swipeSnapyness);
 		}
     }
 }

@@ -16,13 +16,16 @@ public class UIAjust : MonoBehaviour
 	private float width;
 	private float height;
 	private Vector3 srcScale;
+	private Vector3 srcPosition;
 	public float standardWidth = 800;
     public float standardHeight = 480;
 
 	void Awake ()
 	{
-		// Captured once, so repeated resizes scale from the original size instead of compounding.
+		// Captured once, so repeated resizes scale from the original size and position instead of
+		// compounding.
 		srcScale = transform.localScale;
+		srcPosition = transform.localPosition;
 		SetScreenSize();
 	}
 	
@@ -70,8 +73,8 @@ public class UIAjust : MonoBehaviour
                 transform.localScale = new Vector3(widthFactor * srcScale.x, widthFactor * srcScale.y, srcScale.z);
 				break;
         }
-        transform.SetLocalPositionX(transform.localPosition.x * widthFactor);
-        transform.SetLocalPositionY(transform.localPosition.y * (height / standardHeight));
+        transform.SetLocalPositionX(srcPosition.x * widthFactor);
+        transform.SetLocalPositionY(srcPosition.y * (height / standardHeight));
 	}
 
     IEnumerator DelaySetScreenSize()

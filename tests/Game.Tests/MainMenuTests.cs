@@ -69,6 +69,7 @@ public class MainMenuTests
         Play.Do("click " + Menu + "optionsButton", "wait 0.3", "click " + o + "musicButton", "click " + o + "soundButton",
             "click " + o + "stickOrTiltButton", "click " + o + "notificationButton", "click " + Menu + "singlePlayerButton", "wait 1");
         Assert.Equal("MainMenuScene", Application.loadedLevelName);   // the popup's dimmer takes the tap on PLAY
+        Assert.True(Play.Active("UI Root/TopPanel/BtnBack"));   // the top panel, hidden on entry, comes with the popup
         SettingData saved = Saved<SettingData>(SettingData.prefsKey);
         Assert.False(saved.musicOn || saved.soundOn || saved.isStick || saved.notification);
         Assert.False(Music.isPlaying);
@@ -148,8 +149,11 @@ public class MainMenuTests
         Assert.False(Play.Settings.boughtLimitedTimeOffer || Play.Player.boards.First(b => b.Name == "Rainbow").OwnedByPlayer);
         Assert.Equal(2000, Play.Player.coin);
 
+        Play.Do("click UI Root/TopPanel/MoreCoin", "wait 0.3");
+        MainMenuSceneMgr.Instance.popMgr.PopupOptions();
         Platform.Instance.OnPurchaseSuccess("limitedtimeoffer");
-        Play.Do("wait 1.1");
+        Play.Do("wait 1.1", "key Escape", "wait 0.3");   // the offer closes under two popups, which keep their order
+        Assert.True(Play.Active(Pop + "ShopPopup") && !Play.Active(Pop + "OptionsPopup"));
         PlayerData saved = Saved<PlayerData>(PlayerData.prefsKey);
         Assert.True(saved.boards.First(b => b.Name == "Rainbow").OwnedByPlayer && saved.characters.First(c => c.Name == "Yuki").OwnedByPlayer);
         Assert.Equal(32000, saved.coin);

@@ -172,12 +172,15 @@ public class SelectingTests
         Assert.True(Play.Active(Grid + "LevelItem1/Star2") && Play.Active(Grid + "LevelItem2/Star0") && !Play.Active(Grid + "LevelItem2/Star1"));
         Assert.True(!Play.Active(Grid + "LevelItem3/Lock") && Play.Active(Grid + "LevelItem4/Lock"));
         Assert.Equal("LevelItem3", Play.Get<CenterLevelItem>(Grid.TrimEnd('/')).centeredObject.name);   // the highest unlocked
+        SelectSceneContainer.Instance.popupManager.PopupObjective();   // the view-only form, without Go
+        Play.Do("key Escape", "wait 1");
         Play.Do("click " + Grid + "LevelItem2/BtnGo", "click " + Grid + "LevelItem4", "click " + Grid + "LevelItem4/BtnGo", "wait 1");
         Assert.False(Play.Active(Pop + "ObjectivePopup"));   // not centred, then locked
         Play.Do("click " + Grid + "LevelItem2", "click " + Grid + "LevelItem2/BtnGo", "wait 1");
         Assert.Equal(Vector3.zero, Shell.Find(Grid + "LevelItem2").transform.position - Shell.Find("UI Root/RacePanel/ScrollView").transform.position);
         Assert.Equal("Level 2", Play.Text(Pop + "ObjectivePopup/titleLabel"));
         Assert.Equal("Best Rank:", Play.Text(Pop + "ObjectivePopup/lblBestTimeOrRank"));
+        Assert.True(Play.Active(Pop + "ObjectivePopup/BtnGo"));
         Play.Do("click " + Pop + "ObjectivePopup/BtnGo", "wait 1");
         Assert.Equal("GameScene_Switzerland", Application.loadedLevelName);
         Assert.Equal(2, CommonContainer.Scene.SelectedLevel.level_id);

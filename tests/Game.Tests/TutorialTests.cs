@@ -64,6 +64,7 @@ public class TutorialTests
         Assert.Equal("PreLoadingScene", Application.loadedLevelName);
         Assert.True(Time.timeScale == 1 && !Play.Active(Info));
         Assert.Contains("Tap GO", NextStep());
+        Assert.True(Play.Active("UI Root/RacePanel/ScrollView/LevelGrid/LevelItem1/BtnGo/BtnGo/Label/Label/Pointer(Clone)"));
         Assert.Equal("SelectingScene", Application.loadedLevelName);
         Play.Do("key Escape", "wait 1");   // inert until the tutorial is over
         Assert.Equal("SelectingScene", Application.loadedLevelName);
@@ -149,5 +150,27 @@ public class TutorialTests
         Assert.Null(Shell.Find("GuideManager"));
         Play.Do("click UI Root/MainPanel/singlePlayerButton", "wait 2");
         Assert.True(Application.loadedLevelName == "SelectingScene" && Time.timeScale == 1 && Shell.Find("GuideManager") == null);
+
+        // Step 10 with its pointed label gone shows without a pointer; with its button gone it is passed over.
+        foreach (string gone in new[] { "BtnCharRight/Label", "BtnCharRight" })
+        {
+            folder = Play.Start();
+            Play.Settings.isInGameTutorialOver = true;
+            Play.Player.lastDailyBonusTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            GameData.Instance.Save();
+            NewStart(folder);
+            Play.Do("click UI Root/MainPanel/singlePlayerButton");
+            NextStep();
+            Shell.Find("UI Root/PopupPanel/WarehousePopup/CharPanel/" + gone).name = "Gone";
+            Play.Do("click UI Root/TopPanel/BtnWarehouse/BtnWarehouse", "wait 1");
+            if (gone != "BtnCharRight")
+            {
+                Assert.Contains("riders and boards", NextStep());
+                Assert.Null(GameObject.Find("Pointer(Clone)"));
+                Play.Do("click UI Root/PopupPanel/WarehousePopup/CharPanel/BtnCharRight/BtnCharRight", "wait 1");
+            }
+            Assert.True(Time.timeScale == 1 && !Play.Active(Info) && !Play.Get<UISprite>("GuideManager/Dimmer").enabled);
+            Assert.True(Play.Settings.isTutorialOver);
+        }
     }
 }
