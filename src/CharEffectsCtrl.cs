@@ -121,6 +121,11 @@ public class CharEffectsCtrl : MonoBehaviour
         isGaming = true;
     }
 
+    private void OnDestroy()
+    {
+        GameEventManager.GameStart -= GameStart;
+    }
+
     private void DestroyAllEffctObjs()
     {
         DestroyImmediate(boardFrontTrail.gameObject);
@@ -132,7 +137,7 @@ public class CharEffectsCtrl : MonoBehaviour
 
     /// <summary>
     /// Resetting the strip index makes the next mark start a new strip. If initialisation throws,
-    /// the reference is dropped instead of propagating the exception.
+    /// the reference is dropped instead of propagating the exception, and no marks are laid.
     /// </summary>
     public void Init()
     {
@@ -155,7 +160,7 @@ public class CharEffectsCtrl : MonoBehaviour
 	{
         if (canShowEffect)
         {
-            if (isGaming)
+            if (isGaming && skidmarks)
             {
                 CalcSkidmarks();
             }
@@ -445,7 +450,7 @@ public class CharEffectsCtrl : MonoBehaviour
                 return;
             }
 
-		    vel = charCtrl.transform.InverseTransformDirection(vel);
+		    vel = charCtrl.transform.InverseTransformDirection(charCtrl.rigidbody.velocity);
 		    // Dropping the local forward component keeps smoke from travelling along the direction
 		    // of motion.
 		    vel.z = 0f;

@@ -236,6 +236,12 @@ public class CharacterContainer : MonoBehaviour {
 		GameEventManager.GameOpenningOver -= GameOpenningOver;
 	}
 
+	void OnDestroy()
+	{
+		// The machine is no component: it goes with its rider, e.g. when the race scene is left.
+		charMachine.Release();
+	}
+
 	void GameOpenningStart()
 	{
 		// A random delay of 0 to 1.5 s keeps riders from starting their prep animation together.

@@ -31,8 +31,13 @@ public class CharacterMachine : BaseGameEntity {
 		// The container is looked up by object name, so that name has to be unique among riders.
 		charContainer = MainSceneContainer.Instance.GetCharContainer( charName ) ;
 
-		// Subscribes without ever unsubscribing, so the machine stays referenced by the event.
+		// Its rider lets go of this with Release when destroyed.
 		GameEventManager.GameStart += GameStart ;
+	}
+
+	public void Release()
+	{
+		GameEventManager.GameStart -= GameStart ;
 	}
 
 	void GameStart()

@@ -32,7 +32,9 @@ public class GlideBtn : MonoBehaviour {
 		if( !charCtnr ){
 			charCtnr = MainSceneContainer.Instance.GetCharContainer( "Player" );
 		}
-		charCtnr.inputCtrl.GlideUpPressing = pressed;	
+		// Without a player (e.g. at scene teardown) there is no glide input to set.
+		if( charCtnr )
+			charCtnr.inputCtrl.GlideUpPressing = pressed;	
 		if( pressed && !flurryLoged ){
 			flurryLoged = true;
 			Platform.FlurryLog_LevelUseGlider( MainSceneContainer.Instance.levelInfo.level_id );

@@ -134,8 +134,7 @@ public class GlideController : MonoBehaviour
     public void GlideRight()
     {
         currStatus = GlideStatus.Right;
-        // Turns around the tail about the local up axis, unlike GlideLeft which uses world up.
-        transform.RotateAround(charTail.position, transform.up, turningSpeed * Time.deltaTime);
+        transform.RotateAround(charTail.position, Vector3.up, turningSpeed * Time.deltaTime);
         innerObj.transform.localRotation = Quaternion.Lerp(
             innerObj.transform.localRotation,
             Quaternion.Euler(0f, 0f, -45f) * CommonContainer.Constants.InnerObjInitialRotation,

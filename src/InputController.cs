@@ -158,7 +158,7 @@ public class InputController : MonoBehaviour {
         GameEventManager.GameOpenningStart -= OnDisableInputting;
         GameEventManager.GameStart -= OnEnableInputting;
         GameEventManager.LevelFinished -= OnDisableInputting;
-        if(!charContainer.isAi)
+        if(!charContainer.isAi && energyUse)
             energyUse.energyUseCallback = null;
     }
 
@@ -286,11 +286,12 @@ public class InputController : MonoBehaviour {
             this.speedUpPressing = true;
             return;
         }
-        // Inside ±maxSpeedUpWhileTurningAngle, only speedUpPressing is set, and slowDownPressing
-        // keeps its old value. At ±maxTurningAngle or beyond, the flags switch to slow down.
+        // Inside ±maxSpeedUpWhileTurningAngle the flags switch to speed up. At ±maxTurningAngle or
+        // beyond, they switch to slow down.
         if(joystickAngle >= -maxSpeedUpWhileTurningAngle
          && joystickAngle <= maxSpeedUpWhileTurningAngle) {
             speedUpPressing = true;
+            slowDownPressing = false;
         } else if((joystickAngle <= -maxTurningAngle && joystickAngle >= -180)
         || (joystickAngle >= maxTurningAngle && joystickAngle <= 180)) {
             slowDownPressing = true;
@@ -339,6 +340,8 @@ public class InputController : MonoBehaviour {
             // 减速时
             if(CurrOnGroundInputting == OnGroundInputting.SlowDown) {
                 Debug.LogWarning("slowdown???");
+                // The stick that braked is let go: tilt steers again from the next step.
+                CurrOnGroundInputting = OnGroundInputting.None;
                 return;
             }
             Vector3 acceleration = GetAcceleration();
@@ -471,12 +474,10 @@ public class InputController : MonoBehaviour {
             joystickAngle = angle;
 
             int leftOrRight = 0;
-            // This branch reads the ground state, not CurrInAirInputting, so the air lean
-            // direction follows the last ground input.
-            if(CurrOnGroundInputting == OnGroundInputting.Left) {
+            if(CurrInAirInputting == InAirInputting.Left) {
                 leftOrRight = -1;
             }
-            if(CurrOnGroundInputting == OnGroundInputting.Right) {
+            if(CurrInAirInputting == InAirInputting.Right) {
                 leftOrRight = 1;
             }
             SetLeanRatio(joystickMag, this.charContainer.charCtrl.rigidbody.velocity.magnitude, 0, maxForwardSpeed, Mathf.Abs(angle), 0, this.maxLeanAngle, leftOrRight);

@@ -124,7 +124,7 @@ public class MCharacterController : MonoBehaviour
 		}
     }
 
-    void OnDisable(){
+    void OnDestroy(){
 		GameEventManager.GameStart -= GameStart;
 	}
 
@@ -340,7 +340,7 @@ public class MCharacterController : MonoBehaviour
 		if (Physics.Raycast (ptTail, -transform.up, out alongCharDownTailHit, rayLength, racetrackLayerMask)) {
 			isCast = true;
 			dist = Vector3.Distance (ptTail, alongCharDownTailHit.point);
-			if (Mathf.Abs (dist - minDist) < 0.2f) {
+			if (dist < minDist) {
 				minDist = dist;
 				minNormal = alongCharDownTailHit.normal;
 				minPoint = alongCharDownTailHit.point;

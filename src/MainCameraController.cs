@@ -171,6 +171,8 @@ public class MainCameraController : MonoBehaviour
     void GameOpenningStart()
     {
         this.canFadeCamera = true;
+        // The fade curve counts from here, with the countdown's angle cuts.
+        this.startTime = Time.time;
 
         // 900 times a fixed step of 0.02 gives 18. LerpAngle clamps that to 1, so during the
         // opening the camera takes the wanted angle at once.
@@ -222,8 +224,9 @@ public class MainCameraController : MonoBehaviour
         this.rotationDamping = 1;
         this.angleAroundYAxis = 0f;
         this.isGameOpenningStart = false;
-        // Low tiers return here because sceneCamera only exists on the higher tiers.
-        if (PerformManager.IsLowPerform() || PerformManager.IsWorstPerform() || PerformManager.IsUnderMiddlePerform())
+        // Low tiers return here because sceneCamera only exists on the higher tiers, and only
+        // where its prefab loaded.
+        if (PerformManager.IsLowPerform() || PerformManager.IsWorstPerform() || PerformManager.IsUnderMiddlePerform() || !this.sceneCamera)
         {
             return;
         }
@@ -271,6 +274,8 @@ public class MainCameraController : MonoBehaviour
         else
         {
             this.tmpPos = Vector3.Lerp(this.transform.position, this.target.position - Vector3.forward * this.distance, this.lerpRatio*Time.deltaTime);
+            // At the target's height, as above: the current height is added below.
+            this.tmpPos.y = this.target.position.y;
         }
         this.wantedHeight = this.speedRatio * (this.maxHeight - this.minHeight) + this.minHeight;
         // This adds height for a tilted racer. A 20 degree tilt at distance 2.5 adds 2.5 × tan 20°
@@ -307,6 +312,11 @@ public class MainCameraController : MonoBehaviour
     /// </summary>
     void LateUpdate()
     {
+        // No position was worked out without a target.
+        if(!this.target)
+        {
+            return;
+        }
         RaycastHit hit;
         Vector3 anchor = this.charContainer.transform.position;
         Vector3 axis = Vector3.down;

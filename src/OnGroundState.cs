@@ -42,6 +42,7 @@ public partial class OnGroundState : State<SkiState>
         if (!(stateMachine.CurState is LandingState) && !charContainer.charCtrl.IsGrounded())
         {
             player.StateMachine.ChangeState(player.inAirState);
+            return;
         }
         // Speed-up flag mirrors input every tick and is cleared on exit so it never leaks into air
         // or glide.

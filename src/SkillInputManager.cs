@@ -48,6 +48,7 @@ public class SkillInputManager : MonoBehaviour {
 		// assigned.
 		if( !danceSkillButton ){
 			danceSkillButton = transform.Find("BtnDance").GetComponent<SkillBtn>();
+			danceSkillButton.skillType = SkillType.Dance;
 		}
 		danceSkillButton.gameObject.SetActiveRecursively( true );
 		leftSkillButton.gameObject.SetActiveRecursively( true );

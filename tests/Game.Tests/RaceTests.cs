@@ -128,6 +128,13 @@ public class RaceTests
         Transform cam = Camera.main.transform;
         Assert.InRange((cam.position - p.transform.position).magnitude, 1, 5);
         Assert.True(cam.position.z < p.transform.position.z && cam.position.y > p.transform.position.y);
+        CommonContainer.Constants.CameraRotateAlongCharacter = false;   // a camera that does not turn with the rider
+        Play.Do("wait 2");
+        Assert.InRange(cam.position.y - p.transform.position.y, 0.5f, 2);   // its height is added once, not again each step
+        MainSceneContainer.Instance.cameraCtrl.target = null;   // without a target the camera stays where it is put
+        cam.position = new Vector3(0, 50, 0);
+        Play.Do("wait 0.1");
+        Assert.Equal(new Vector3(0, 50, 0), cam.position);
     }
 
     [Fact]
@@ -162,6 +169,10 @@ public class RaceTests
     {
         CharacterContainer p = Race();
         Play.Do("click UI Root/TopPanel/BtnPause", "click " + Pause + "stickOrTiltButton", "click " + Pause + "resumeButton", "wait 1");
+        Play.Do("stick 0 -1", "wait 1");
+        float braked = Speed(p);
+        Play.Do("stick 0 1", "wait 1", "stick 0 0");   // pushed on without letting go first: speeds up again
+        Assert.True(Speed(p) > braked + 2, "braked " + braked + ", then " + Speed(p));
         Play.Do("tilt 0 1 0", "wait 1");
         Assert.True(Heading(p) < -10, "left turn: " + Heading(p));
         for (int i = 0; i < 400 && !Play.Active("UI Root/wrongway"); i++)   // turning on, round and up the slope
@@ -235,6 +246,11 @@ public class RaceTests
     public void TheRampLaunchesTheRiderAndALongDoubleStuntShowsBigAirJugglerAndSkiMaster()
     {
         CharacterContainer p = Race();
+        SkillInputManager skills = Play.Get<SkillInputManager>("UI Root/InputUIContainer/SkillBtnContainer");
+        skills.gameObject.SetActive(false);   // a dance button left unassigned is found by its name
+        skills.danceSkillButton.skillType = 0;
+        skills.danceSkillButton = null;
+        skills.gameObject.SetActive(true);
         While(p, false, 12);
         Assert.InRange(p.transform.position.z, Scenes.RaceRampAt, Scenes.RaceDropAt + 10);   // off the ramp's lip
         Play.Do("press " + Btn + "BtnDance", "stick 0 1");
@@ -368,6 +384,8 @@ public class RaceTests
     public void PauseRetryRestartsTheSameLevelAndBackLeavesForTheSelectingScene()
     {
         Race();
+        Func<int> listeners = () => ((Delegate)typeof(GameEventManager).GetField("GameStart", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList().Length;
+        int n = listeners();
         Play.Do("wait 3", "click UI Root/TopPanel/BtnPause", "click " + Pause + "retryButton", "wait 0.1");
         CharacterContainer p = UntilRace();
         Assert.Equal("GameScene_Britain", Application.loadedLevelName);
@@ -376,6 +394,7 @@ public class RaceTests
         Play.Do("wait 8.5");
         Assert.Equal("00:02", Play.Text("UI Root/TopPanel/lblTime"));
         Assert.True(Speed(p) > 5);   // the new race runs
+        Assert.Equal(n, listeners());   // the left race's riders let go of the game start
         Play.Do("click UI Root/TopPanel/BtnPause", "click " + Pause + "mainMenuButton", "wait 1");
         Assert.Equal("SelectingScene", Application.loadedLevelName);
         Assert.Equal(1, Time.timeScale);
