@@ -32,6 +32,16 @@ public class TutorialTests
         return Engine.SaveFolder;
     }
 
+    /// <summary>The program's start for a player back from level 1's tutorial run, with today's daily bonus taken.</summary>
+    static void BackFromLevel1()
+    {
+        string folder = Play.Start();
+        Play.Settings.isInGameTutorialOver = true;
+        Play.Player.lastDailyBonusTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        GameData.Instance.Save();
+        NewStart(folder);
+    }
+
     /// <summary>A new player's first three steps: play, level 1's Go, the objectives' Go; then level 1 loads.</summary>
     static void ToLevel1()
     {
@@ -130,11 +140,7 @@ public class TutorialTests
     public void SelectingStepsAfterTheRaceEndTheTutorial()
     {
         // A player back from level 1's tutorial run: no guide in the main menu; the selecting scene resumes at index 9.
-        string folder = Play.Start();
-        Play.Settings.isInGameTutorialOver = true;
-        Play.Player.lastDailyBonusTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        GameData.Instance.Save();
-        NewStart(folder);
+        BackFromLevel1();
         Assert.Null(Shell.Find("GuideManager"));
         Play.Do("click UI Root/MainPanel/singlePlayerButton");
         Assert.Contains("warehouse", NextStep());
@@ -154,11 +160,7 @@ public class TutorialTests
         // Step 10 with its pointed label gone shows without a pointer; with its button gone it is passed over.
         foreach (string gone in new[] { "BtnCharRight/Label", "BtnCharRight" })
         {
-            folder = Play.Start();
-            Play.Settings.isInGameTutorialOver = true;
-            Play.Player.lastDailyBonusTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            GameData.Instance.Save();
-            NewStart(folder);
+            BackFromLevel1();
             Play.Do("click UI Root/MainPanel/singlePlayerButton");
             NextStep();
             Shell.Find("UI Root/PopupPanel/WarehousePopup/CharPanel/" + gone).name = "Gone";
