@@ -65,7 +65,6 @@ public class MainCameraController : MonoBehaviour
 		Debug.LogWarning("MainCam Awake");
         this.isGameOpenningStart = false;
         this.SetLayerCullDistances();
-        startTime = Time.time;
         // With fadeTime 0.5 and showTimeAfterFade 1.1, the keys sit at 0, 1.1, 1.6, 2.1, 3.2, 3.7
         // and 4.2 s with alpha 0, 0, 1, 0, 0, 1, 0. Changing either field moves both the fades and
         // the countdown waits.
