@@ -62,19 +62,19 @@ public class AIManager : MonoBehaviour {
 	/// </summary>
 	bool IsRepeated( int id, int except )
 	{
-		bool flag = false ;
+		bool repeated = false ;
 
 		for ( int i = 0 ; i < charCtnrs.Count ; ++ i )
 		{
 			if ( except != i )
 				if ( charCtnrs[i].aiCharId == id )
  				{
-					flag = true ;
+					repeated = true ;
 					break ;
 				}
 		}
 
-		return flag ;
+		return repeated ;
 	}
 
 
@@ -142,7 +142,7 @@ public class AIManager : MonoBehaviour {
 	}
 
 
-	public static void testlog()
+	public static void ShowInterstitial()
 	{
 		AndroidJavaClass javaCls = new AndroidJavaClass("com.ads.ad.ADCode");
 		javaCls.CallStatic("showInterstitial");

@@ -37,7 +37,7 @@ public static class GameEventManager {
     public static void TriggerLevelFinished() {
         if (LevelFinished != null) {
             LevelFinished();
-            AIManager.testlog();
+            AIManager.ShowInterstitial();
         }
     }
 
