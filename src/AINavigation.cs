@@ -107,17 +107,14 @@ public class AINavigation : MonoBehaviour {
 			Vector3 forwardDir = trackPointEnd - frontPoint ;
 			Vector3 rightDir = Vector3.Cross( forwardDir, Vector3.up ).normalized ;
 
-			string str = name.Trim();
+			string trimmedName = name.Trim();
 			// Takes the last character of the object name as a digit; names ending in 1 or 2 shift
 			// by -4 or 4 units, and 0 or a non-digit leaves the end point alone.
-			int index = str[ str.Length - 1 ] - '0';
+			int index = trimmedName[ trimmedName.Length - 1 ] - '0';
 
 			if ( index >= 0 && index < shiftDistArray.Length )
 			{
-				Vector3 shiftedTrackPointEnd
-					= trackPointEnd + rightDir * shiftDistArray[ index ];
-
-				trackPointEnd = shiftedTrackPointEnd ;
+				trackPointEnd = trackPointEnd + rightDir * shiftDistArray[ index ];
 			}
 		}
 	}
