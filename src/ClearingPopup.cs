@@ -122,10 +122,10 @@ public class ClearingPopup : PopupBase {
 		else
 		{
 			bestScoreLabel.text = bestScore.ToString();
-			var com = bestScoreLabel.transform.Find("sptNew").GetComponent<TweenAlpha>();
-			if (com)
+			var ta = bestScoreLabel.transform.Find("sptNew").GetComponent<TweenAlpha>();
+			if (ta)
 			{
-				com.enabled = false;
+				ta.enabled = false;
 			}
 			bestScoreLabel.transform.Find("sptNew").GetComponent<UISprite>().enabled = false;
 		}
@@ -161,10 +161,10 @@ public class ClearingPopup : PopupBase {
 			else
 			{
 				bestTimeOrRankLabel.text = bestTime.ToString();
-				var com = bestTimeOrRankLabel.transform.Find("sptNew").GetComponent<TweenAlpha>();
-				if (com)
+				var ta = bestTimeOrRankLabel.transform.Find("sptNew").GetComponent<TweenAlpha>();
+				if (ta)
 				{
-					com.enabled = false;
+					ta.enabled = false;
 				}
 				bestTimeOrRankLabel.transform.Find("sptNew").GetComponent<UISprite>().enabled = false;
 			}
@@ -189,10 +189,10 @@ public class ClearingPopup : PopupBase {
 			else
 			{
 				bestTimeOrRankLabel.text = bestRank.ToString();
-				var com = bestTimeOrRankLabel.transform.Find("sptNew").GetComponent<TweenAlpha>();
-				if (com)
+				var ta = bestTimeOrRankLabel.transform.Find("sptNew").GetComponent<TweenAlpha>();
+				if (ta)
 				{
-					com.enabled = false;
+					ta.enabled = false;
 				}
 				bestTimeOrRankLabel.transform.Find("sptNew").GetComponent<UISprite>().enabled = false;
 			}
