@@ -55,29 +55,29 @@ public class ScoreManager
 
         // 100 points per second of stunt plus roll. For example, 1.5 s plus 1 s gives 250, which
         // shows the Big Air sprite.
-        float tmpVal = (rollDuration + stuntDuration) * scorePerSec;
+        float stuntScore = (rollDuration + stuntDuration) * scorePerSec;
 		// Changes of 0.01 or less are ignored to avoid redrawing the label.
-		if(Mathf.Abs(tmpVal - tempScore) > 0.01f)
+		if(Mathf.Abs(stuntScore - tempScore) > 0.01f)
 		{
-			UIController.Instance.UpdateTempScore(System.Convert.ToUInt32(tmpVal));
-			tempScore = tmpVal;
+			UIController.Instance.UpdateTempScore(System.Convert.ToUInt32(stuntScore));
+			tempScore = stuntScore;
             
-	        if (tmpVal < 200)
+	        if (stuntScore < 200)
 	        {
 	            return;
 	        }
 
-	        if (tmpVal >= 200 && tmpVal < 500)
+	        if (stuntScore >= 200 && stuntScore < 500)
 	        {
-	            UIController.Instance.ShowBigAirSprite((int)tmpVal);
+	            UIController.Instance.ShowBigAirSprite((int)stuntScore);
 	        }
-	        else if (tmpVal >= 500 && tmpVal < 1000)
+	        else if (stuntScore >= 500 && stuntScore < 1000)
 	        {
-	            UIController.Instance.ShowJugglerSprite((int)tmpVal);
+	            UIController.Instance.ShowJugglerSprite((int)stuntScore);
 	        }
-	        else if (tmpVal >= 1000)
+	        else if (stuntScore >= 1000)
 	        {
-	            UIController.Instance.ShowSkiMasterSprite((int)tmpVal);
+	            UIController.Instance.ShowSkiMasterSprite((int)stuntScore);
 	        }
 		}
 	}
@@ -110,11 +110,11 @@ public class ScoreManager
         }
 
         // 10 energy per second, so 2 s adds 20. The meter shows banked plus pending energy.
-        float tmpVal = (rollDuration + stuntDuration) * energyPerSec;
-        if (Mathf.Abs(tmpVal - tempEnergy) > 0.01f)
+        float stuntEnergy = (rollDuration + stuntDuration) * energyPerSec;
+        if (Mathf.Abs(stuntEnergy - tempEnergy) > 0.01f)
 		{
-			UIController.Instance.UpdateEnergy(tmpVal + energy, energyLimit);
-			tempEnergy = tmpVal;
+			UIController.Instance.UpdateEnergy(stuntEnergy + energy, energyLimit);
+			tempEnergy = stuntEnergy;
 		}
     }
 
