@@ -56,9 +56,9 @@ public class Line : MonoBehaviour {
 
     internal bool Have(int type)
     {
-        foreach (Tile test in items)
+        foreach (Tile tile in items)
         {
-            if (test != null && test.GetTileType() == type)
+            if (tile != null && tile.GetTileType() == type)
             {
                 return true;
             }

@@ -234,11 +234,11 @@ public class MainSceneContainer : MonoBehaviour{
 
 		name2CharContainerMap = new Dictionary<string, CharacterContainer>();
 		for( int i=0;i<chars.Length; i++ ){
-			CharacterContainer charCtrl = chars[i].GetComponent<CharacterContainer>();
-			name2CharContainerMap.Add( chars[i].name, charCtrl );
+			CharacterContainer charContainer = chars[i].GetComponent<CharacterContainer>();
+			name2CharContainerMap.Add( chars[i].name, charContainer );
 			
 			//odd index prepare jiquan
-			charCtrl.prepareJiquan =  ( i % 2 == 0 )? false:true;
+			charContainer.prepareJiquan =  ( i % 2 == 0 )? false:true;
 		}
 	}
 	

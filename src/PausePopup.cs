@@ -68,9 +68,9 @@ public class PausePopup : PopupBase
         stickOnSelected = GameData.Instance.settingData.isStick;
     }
 
-    void BtnSelected(UIButton btn, bool flag)
+    void BtnSelected(UIButton btn, bool selected)
     {
-        if (flag)
+        if (selected)
         {
             btn.GetComponent<ChangeBtnState>().OnBtnSelected();
         }

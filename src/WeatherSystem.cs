@@ -44,10 +44,10 @@ public class WeatherSystem : MonoBehaviour
                 return;
             }
 
-            GameObject temp_effect = Instantiate(Resources.Load(snowEffectPrefabPath)) as GameObject;
-            if (temp_effect)
+            GameObject snowEffect = Instantiate(Resources.Load(snowEffectPrefabPath)) as GameObject;
+            if (snowEffect)
             {
-                temp_effect.transform.position = Vector3.zero;
+                snowEffect.transform.position = Vector3.zero;
 
                 RenderSettings.fog = true;
                 RenderSettings.fogColor = new Color(0.38f, 0.47f, 0.57f);
