@@ -257,9 +257,9 @@ public class SkillController : MonoBehaviour {
         }
     }
 
-    public void OnGrabLeft(bool flag)
+    public void OnGrabLeft(bool pressed)
     {
-        if (flag)
+        if (pressed)
         {
             grabLeftSkill.Play();
         }
@@ -277,9 +277,9 @@ public class SkillController : MonoBehaviour {
         }
     }
 
-    public void OnGrabRight(bool flag)
+    public void OnGrabRight(bool pressed)
     {
-        if (flag)
+        if (pressed)
         {
             grabRightSkill.Play();
         }
@@ -295,9 +295,9 @@ public class SkillController : MonoBehaviour {
 
     }
 
-    public void OnDance(bool flag)
+    public void OnDance(bool pressed)
     {
-        if (flag)
+        if (pressed)
         {
             danceSkill.Play();
         }
@@ -312,9 +312,9 @@ public class SkillController : MonoBehaviour {
         }
     }
 
-    public void OnGrabFront(bool flag)
+    public void OnGrabFront(bool pressed)
     {
-        if (flag)
+        if (pressed)
         {
             grabFrontSkill.Play();
         }
