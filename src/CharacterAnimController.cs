@@ -637,9 +637,9 @@ public class CharacterAnimController : MonoBehaviour
     /// Waits toJumpLerpRatio seconds so the hop can show, then fades to cruising. cancelingSlowDown
     /// is cleared only here, so stopping this coroutine would leave it set.
     /// </summary>
-    IEnumerator WaitCanceling(float sec1)
+    IEnumerator WaitCanceling(float seconds)
     {
-        yield return new WaitForSeconds(sec1);
+        yield return new WaitForSeconds(seconds);
         animation.CrossFade(CharacterAnimEnum.MOVE_FORWARD, toMoveforwardLerpRatio);
         cancelingSlowDown = false;
         prevAnim = moveForwardAnim;
