@@ -70,7 +70,7 @@ public class MainCameraController : MonoBehaviour
         // the countdown waits.
         this.alphaCurve = new AnimationCurve(new Keyframe[]{
             new Keyframe(0.0f, 0.0f), 
-            new Keyframe((float)this.showTimeAfterFade, 0.0f), 
+            new Keyframe(this.showTimeAfterFade, 0.0f), 
             new Keyframe(this.fadeTime + this.showTimeAfterFade, 1.0f),
             new Keyframe(this.fadeTime * 2.0f + this.showTimeAfterFade, 0.0f),
             new Keyframe(this.fadeTime * 2.0f + this.showTimeAfterFade * 2.0f, 0.0f),
