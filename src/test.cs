@@ -11,6 +11,6 @@ public class test : MonoBehaviour {
     {
         Debug.LogWarning(Time.realtimeSinceStartup);
         // The clone carries this component too, so clicking a clone clones again.
-        GameObject obj = Instantiate(gameObject) as GameObject;
+        Instantiate(gameObject);
     }
 }
