@@ -78,7 +78,7 @@ public class SlotMachine : MonoBehaviour
                 GameObject item = Instantiate(cellItemPrefab) as GameObject;
                 item.name = "Tile" + (j + 1).ToString("000");
                 Transform t = item.transform;
-                Tile txt = item.GetComponent<Tile>();
+                Tile tile = item.GetComponent<Tile>();
                 // Rerolls until the type is new on this reel. This only ends because totalCell (6)
                 // is no larger than totalSymbols (6).
                 int tileType = Random.Range(0, totalSymbols);
@@ -86,9 +86,9 @@ public class SlotMachine : MonoBehaviour
                 {
                     tileType = Random.Range(0, totalSymbols);
                 }
-                txt.SetTileType(tileType);
-                line.items[j] = txt;
-                txt.idx = j;
+                tile.SetTileType(tileType);
+                line.items[j] = tile;
+                tile.idx = j;
 
 
                 t.parent = lineTransform;
