@@ -78,9 +78,9 @@ public class OptionsPopup : PopupBase
         notificationOnSelected = GameData.Instance.settingData.notification;
     }
 
-    void BtnSelected(UIButton btn, bool flag)
+    void BtnSelected(UIButton btn, bool selected)
     {
-        if (flag)
+        if (selected)
         {
             btn.GetComponent<ChangeBtnState>().OnBtnSelected();
         }
