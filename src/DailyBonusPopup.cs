@@ -238,7 +238,6 @@ public class DailyBonusPopup : PopupBase {
 		long lastTime = GameData.Instance.playerData.lastDailyBonusTime;
 		Debug.LogWarning("currTime:" + currTime);
 		Debug.LogWarning("lastTime:" + lastTime);
-		long diff = currTime / 86400 - lastTime / 86400;
-		return diff;
+		return currTime / 86400 - lastTime / 86400;
 	}
 }
