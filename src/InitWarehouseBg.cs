@@ -6,7 +6,7 @@ public class InitWarehouseBg : MonoBehaviour {
 	void OnEnable () {
 	    // Includes this object itself, and only children that are active at enable time. Inactive
 	    // ones keep their layer.
-	    Transform[] ttt = GetComponentsInChildren<Transform>(); //Recursively gets all the children
+	    Transform[] children = GetComponentsInChildren<Transform>(); //Recursively gets all the children
         
         Camera cam = GetComponent<Camera>();
         if (cam)
@@ -15,7 +15,7 @@ public class InitWarehouseBg : MonoBehaviour {
             cam.cullingMask = 1 << LayerMask.NameToLayer("WarehouseBgUI");
         }
         Debug.LogWarning(GetComponentsInChildren<Transform>().Length); //Logging the count for testing
-	    foreach (Transform t in ttt) { //Starts the foreach and assigns the temp "t" to the Transforms we're picking from
+	    foreach (Transform t in children) { //Starts the foreach and assigns the temp "t" to the Transforms we're picking from
 	        t.gameObject.layer = LayerMask.NameToLayer("WarehouseBgUI");
 	    }
 	}
