@@ -23,8 +23,8 @@ public class MultiPlayerManager : MonoBehaviour
 	
 	void AddAi()
 	{
-		GameObject tempObj = Resources.Load("UI/CharItem") as GameObject;
-		GameObject charItem = Instantiate(tempObj) as GameObject;
+		GameObject prefab = Resources.Load("UI/CharItem") as GameObject;
+		GameObject charItem = Instantiate(prefab) as GameObject;
 		
 		charItem.name = "Ai";
 		charItem.transform.localScale = Vector3.one;
