@@ -59,9 +59,9 @@ public class LevelItem : MonoBehaviour
         }
 
         // 显示星星
-        foreach (var obj in stars)
+        foreach (var star in stars)
         {
-            obj.active = false;
+            star.active = false;
         }
         // StarNum must not exceed stars.Length, or this indexing throws.
         for (var i = 0; i < this.levelPerform.StarNum; i++)
