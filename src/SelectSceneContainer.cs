@@ -181,14 +181,14 @@ public class SelectSceneContainer : MonoBehaviour {
 		// Remembers which item the bubble pointed at before coins changed, so the bubble is shown
 		// again only for a new target.
 		int oldShouldShowCharOrBoardOrNot = shouldShowCharOrBoardOrNot;
-		int op = -1;
+		int oldMostExpensiveIdx = -1;
 		if(oldShouldShowCharOrBoardOrNot > 0) 
 		{
-			op = mostExpensiveCharIdx;
+			oldMostExpensiveIdx = mostExpensiveCharIdx;
 		}
 		else if(oldShouldShowCharOrBoardOrNot < 0)
 		{
-			op = mostExpensiveBoardIdx;
+			oldMostExpensiveIdx = mostExpensiveBoardIdx;
 		}
 		
 		CalcCharOrBoardCanBuy();
@@ -201,11 +201,11 @@ public class SelectSceneContainer : MonoBehaviour {
 		{
 	        warehouseButton.transform.GetChild(0).gameObject.active = shouldShowCharOrBoardOrNot == 0 ? false : true;
 		}
-		else if(oldShouldShowCharOrBoardOrNot == 1 && op != mostExpensiveCharIdx)
+		else if(oldShouldShowCharOrBoardOrNot == 1 && oldMostExpensiveIdx != mostExpensiveCharIdx)
 		{
 			warehouseButton.transform.GetChild(0).gameObject.active = true;
 		}
-		else if(oldShouldShowCharOrBoardOrNot == -1 && op != mostExpensiveBoardIdx)
+		else if(oldShouldShowCharOrBoardOrNot == -1 && oldMostExpensiveIdx != mostExpensiveBoardIdx)
 		{
 			warehouseButton.transform.GetChild(0).gameObject.active = true;
 		}
@@ -373,10 +373,10 @@ public class SelectSceneContainer : MonoBehaviour {
             {
                 Destroy(panel.gameObject);
             }
-            Transform panel1 = uiRoot.transform.Find("BottomPanel");
-            if (panel1)
+            Transform bottomPanel = uiRoot.transform.Find("BottomPanel");
+            if (bottomPanel)
             {
-                Destroy(panel1.gameObject);
+                Destroy(bottomPanel.gameObject);
             }
         }
     }
