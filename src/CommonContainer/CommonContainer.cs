@@ -156,22 +156,21 @@ namespace CommonContainer
             //获取UI Root的高度比例
             UIRoot tempUIRoot = UIRoot.FindObjectOfType(typeof(UIRoot)) as UIRoot;
             // Scales FOV by manualHeight/800, e.g. 960 gives 1.2×. Needs a UIRoot in the scene.
-            float rootWidth = Convert.ToSingle(tempUIRoot.manualHeight / 800f);
+            float heightRatio = tempUIRoot.manualHeight / 800f;
 
-            return currentFOV*rootWidth;
+            return currentFOV*heightRatio;
         }
 
         public static float GetAspectRatio()
         {
-            float screenWidth = Screen.height;
-            float screenHeight = Screen.width;
+            float screenHeight = Screen.height;
+            float screenWidth = Screen.width;
 
-            UnityEngine.Debug.LogWarning(screenHeight);
             UnityEngine.Debug.LogWarning(screenWidth);
+            UnityEngine.Debug.LogWarning(screenHeight);
 
-            // screenWidth holds Screen.height and screenHeight holds Screen.width, so this is
-            // height×480/width. 1080×2160 gives 960, then 1.2.
-            float uiHeight = screenWidth * 480 / screenHeight;
+            // The UI height at 480 units of width: 1080×2160 gives 960, then 1.2.
+            float uiHeight = screenHeight * 480 / screenWidth;
 
             return uiHeight / 800f;
 
