@@ -318,8 +318,7 @@ public class GuideManager : MonoBehaviour
             for (int i = 0; i < pointingWidgetPaths.Length; i++)
             {
                 if (string.IsNullOrEmpty(pointingWidgetPaths[i])) continue;
-                string showingWidgetPath = pointingWidgetPaths[i];
-                pointingWidgets[i] = GuideManager.Instance.FindUIByPath(showingWidgetPath);
+                pointingWidgets[i] = GuideManager.Instance.FindUIByPath(pointingWidgetPaths[i]);
                 if (pointingWidgets[i])
                 {
                     PullUpPanel(pointingWidgets[i], ref pointingWidgetPanelDepth[i], ref pointingWidgetParents[i], ref pointingWidgetNewParents[i]);
@@ -416,7 +415,7 @@ public class GuideManager : MonoBehaviour
     {
         // A second manager, such as one placed in a newly loaded scene, removes itself so the
         // first instance stays.
-        if (_instance != null && _instance != null && _instance != this)
+        if (_instance != null && _instance != this)
         {
             DestroyImmediate(this.gameObject);                      
             return;
@@ -627,8 +626,7 @@ public class GuideManager : MonoBehaviour
     {
         if (t)
         {
-            Transform find = null;
-            find = t.Find(relativePath);
+            Transform find = t.Find(relativePath);
             if (find)
             {
                 return find.gameObject;
