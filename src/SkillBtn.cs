@@ -7,11 +7,7 @@ public class SkillBtn : MonoBehaviour {
 	
 	public SkillInputManager.SkillType skillType;
 	private CharacterContainer charCtnr;
-	/// <summary>
-	/// This field hides MonoBehaviour.enabled, so it only gates presses and does not turn the
-	/// component off.
-	/// </summary>
-	bool enabled = false;
+	bool skillEnabled = false;
 	// Use this for initialization
 	void Start () {
 		charCtnr = MainSceneContainer.Instance.GetCharContainer( "Player" );
@@ -34,18 +30,18 @@ public class SkillBtn : MonoBehaviour {
 	}
 	
 	public void SetEnable(){
-		enabled = true;
+		skillEnabled = true;
 		pressingSprite.enabled = false;
 		pressingSprite.color = Color.white;
 	}
 	public void SetDisable(){
-		enabled = false;
+		skillEnabled = false;
 		pressingSprite.enabled = true;
 		// The disabled look reuses pressingSprite with a dark, semi-transparent tint.
 		pressingSprite.color = new Color(50.0f/255, 30.0f/255,30/255.0f, 135.0f/255);
 	}
 	public void OnPress( bool pressed ){
-		if( enabled ){
+		if( skillEnabled ){
 			pressingSprite.enabled = pressed;
 			// CanRoll is set on both press and release before the skill call.
 			MainSceneContainer.Instance.GetCharContainer( "Player" ).skillCtrl.CanRoll = true;
